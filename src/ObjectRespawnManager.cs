@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class ObjectRespawnManager : MonoBehaviour {
+
+	private bool[] activeObjects;
+	
+	public void AttemtReSpawn (int ID) {
+		int activeChilds = ExtensionMethods.GetActiveChilds (this.transform);
+		// Respawns only while more than two children are hidden, so the retry loop below can
+		// always find an inactive child other than ID.
+		if (activeChilds < this.transform.childCount - 2) {
+			GameObject respawnObject;
+			do {
+				// Random.Range with int bounds excludes the max, so the last child is never
+				// picked.
+				respawnObject = this.transform.GetChild (Random.Range (0, this.transform.childCount - 1)).gameObject;
+			} while (respawnObject.GetInstanceID () == ID || respawnObject.activeInHierarchy);
+			respawnObject.SetActive (true);
+		}
+	}
+	
+	public void DisableObjects () {
+		// Sizes the saved flags to the current child count; EnableObjects reads them by index, so
+		// children must not be added between the two calls.
+		activeObjects = new bool[this.transform.childCount];
+		for (int i = 0; i < this.transform.childCount; i++) {
+			activeObjects[i] = this.transform.GetChild(i).gameObject.activeInHierarchy;
+			this.transform.GetChild(i).gameObject.SetActive(false);
+		}
+	}
+	
+	public void EnableObjects () {
+		for (int i = 0; i < this.transform.childCount; i++) {
+			this.transform.GetChild(i).gameObject.SetActive(activeObjects[i]);
+		}
+	}
+}
