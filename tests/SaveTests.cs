@@ -1,0 +1,50 @@
+using UnityEngine;
+using Xunit;
+
+public class SaveTests : TestScene
+{
+	[Fact]
+	public void FreshSaveOwnsOnlyTheFirstCar ()
+	{
+		Assert.Equal (0, GlobalVariables.Coins);
+		Assert.Equal (0, GlobalVariables.CurrentCar);
+		Assert.Equal (1, GlobalVariables.BoughtCars[0]);
+		Assert.Equal (0, GlobalVariables.BoughtCars[1]);
+		Assert.Equal (0, GlobalVariables.Tuning[3].NitroLevel);
+		Assert.Equal (Color.white, GlobalVariables.vehicleData[5].Paint);
+	}
+
+	[Fact]
+	public void LoadReadsCoinsCarsAndTanks ()
+	{
+		PlayerPrefs.SetInt ("Coins", 1234);
+		PlayerPrefs.SetInt ("CurrentCar", 2);
+		PlayerPrefsX.SetIntArray ("BoughtCars", new[] { 0, 0, 1 });
+		PlayerPrefs.SetFloat ("NitroTank2", 1.5f);
+		PlayerPrefsX.SetIntArray ("Tuning2", new[] { 1, 2, 3 });
+		GlobalVariables.Load ();
+		Assert.Equal (1234, GlobalVariables.Coins);
+		Assert.Equal (2, GlobalVariables.CurrentCar);
+		Assert.Equal (new[] { 1, 0, 1 }, GlobalVariables.BoughtCars);
+		Assert.Equal (1.5f, GlobalVariables.NitroTank[2]);
+		// An older save of three levels is padded to seven and written back.
+		Assert.Equal (3, GlobalVariables.Tuning[2].MassLevel);
+		Assert.Equal (new[] { 1, 2, 3, 0, 0, 0, 0 }, PlayerPrefsX.GetIntArray ("Tuning2", 0, 7));
+	}
+
+	[Fact]
+	public void UpgradeChargesTheNextLevelAndKeepsIt ()
+	{
+		GlobalVariables.Coins = 5000;
+		GameObject panel = new GameObject ("TuningPanel");
+		panel.SetActive (false);
+		Tuning tuning = panel.AddComponent<Tuning> ();
+		tuning.TuningPrices = new[] { 100, 500, 100, 100, 100, 100, 100 };
+		tuning.Upgrade (1);
+		tuning.Upgrade (1);
+		Assert.Equal (3500, GlobalVariables.Coins);
+		Assert.Equal (3500, PlayerPrefs.GetInt ("Coins", 0));
+		Tuning.LoadTuningStats ();
+		Assert.Equal (2, GlobalVariables.Tuning[0].AccelerationLevel);
+	}
+}
