@@ -87,7 +87,14 @@ namespace UnityEngine
 	{
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
-		public bool isKinematic { get; set; }
+		bool kinematic;
+
+		// As in the physics engine, a body made kinematic loses its velocities.
+		public bool isKinematic
+		{
+			get { return kinematic; }
+			set { if (value) velocity = angularVelocity = Vector3.zero; kinematic = value; }
+		}
 		public Vector3 centerOfMass { get; set; }
 		public float mass { get; set; } = 1;
 
