@@ -64,6 +64,7 @@ public class GarageObject : MonoBehaviour {
         {
           GarageDoorAnim.Play("GarageDoorClose");
           OpenedGarage = false;
+          GarageDoorCloseTimer = 0;
         }
       }
 

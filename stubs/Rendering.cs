@@ -2,8 +2,8 @@
 // MeshRenderer, SpriteRenderer, MeshFilter, Mesh, Material, Shader, Texture, RenderTexture, Sprite,
 // AudioClip, TextMesh, CanvasGroup, ParticleSystem, Animation, AudioSource, Gizmos and Debug.
 // Nothing is drawn or heard: each keeps what the scripts set so it can be read back.
-// Stand-in-only: AudioSource.oneShotCount; Material.GetTextureOffset/GetTextureScale read back what
-// was set (Unity has them too).
+// Stand-in-only: AudioSource.oneShotCount; Animation.lastPlayed; Material.GetTextureOffset/
+// GetTextureScale read back what was set (Unity has them too).
 using System;
 using System.Collections.Generic;
 
@@ -204,6 +204,9 @@ namespace UnityEngine
 		}
 
 		public bool IsPlaying (string name) { return clip != null && clip == name && playedFrame == Time.frameCount; }
+
+		// Stand-in-only: the clip last played (null after Stop), for the host to see what was played.
+		public string lastPlayed { get { return clip; } }
 
 		public void Stop () { clip = null; }
 	}
