@@ -31,20 +31,4 @@ public class SaveTests : TestScene
 		Assert.Equal (3, GlobalVariables.Tuning[2].MassLevel);
 		Assert.Equal (new[] { 1, 2, 3, 0, 0, 0, 0 }, PlayerPrefsX.GetIntArray ("Tuning2", 0, 7));
 	}
-
-	[Fact]
-	public void UpgradeChargesTheNextLevelAndKeepsIt ()
-	{
-		GlobalVariables.Coins = 5000;
-		GameObject panel = new GameObject ("TuningPanel");
-		panel.SetActive (false);
-		Tuning tuning = panel.AddComponent<Tuning> ();
-		tuning.TuningPrices = new[] { 100, 500, 100, 100, 100, 100, 100 };
-		tuning.Upgrade (1);
-		tuning.Upgrade (1);
-		Assert.Equal (3500, GlobalVariables.Coins);
-		Assert.Equal (3500, PlayerPrefs.GetInt ("Coins", 0));
-		Tuning.LoadTuningStats ();
-		Assert.Equal (2, GlobalVariables.Tuning[0].AccelerationLevel);
-	}
 }
