@@ -161,7 +161,8 @@ public static class MapScene
 	}
 
 	/// <summary>
-	/// A car prefab with Driving, its fields set as the inspector would, tagged Vehicle.
+	/// A car prefab with Driving, its fields set as the inspector would, tagged Vehicle, and a
+	/// SkidMark on each wheel.
 	/// </summary>
 	public static Driving BuildCar (string name, Transform parent)
 	{
@@ -186,6 +187,13 @@ public static class MapScene
 		driving.MaxSpeed = 140;
 		driving.MaxBackSpeed = -40;
 		driving.GearBox = new float[] { 40, 70, 100, 130, 250 };
+		// Skid marks under each wheel, from the pool named after the wheel (all four are "Wheel").
+		Material skid = new Material (Shader.Find ("Particles/Alpha Blended"));
+		for (int i = 0; i < 4; i++) {
+			SkidMark mark = parts.Wheels[i].gameObject.AddComponent<SkidMark> ();
+			mark.Wheel = i;
+			mark.skidMaterial = skid;
+		}
 		return driving;
 	}
 
