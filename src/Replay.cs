@@ -14,7 +14,8 @@ public class Replay : MonoBehaviour
 
     private void FixedUpdate()
     {
-
+        if (!isReplaying)
+            vehicleInfo.Add(new VehicleInfo(VehicleManager.Vehicle.transform.position, VehicleManager.Vehicle.transform.rotation, VehicleManager.driving.steerAngle, Driving.WheelLostGrip, VehicleManager.driving.skidSmoke1, VehicleManager.driving.skidSmoke2));
     }
 
     public void StartReplay()

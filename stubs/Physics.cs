@@ -115,7 +115,17 @@ namespace UnityEngine
 		public Collider collider { get; }
 		public Vector3 relativeVelocity { get; }
 		public Vector3 impactForceSum { get; }
-		public Transform transform { get { return collider.transform; } }
+		// As in Unity: the transform of the Rigidbody the collider belongs to (on it or a parent),
+		// else the collider's own.
+		public Transform transform
+		{
+			get
+			{
+				for (Transform t = collider.transform; t != null; t = t.parent)
+					if (t.GetComponent<Rigidbody> () != null) return t;
+				return collider.transform;
+			}
+		}
 	}
 
 	public struct RaycastHit
