@@ -27,9 +27,13 @@ public class IngameUI : MonoBehaviour
 
 	public void ResetObjects ()
 	{
+		// Each object registered itself in its Start, so it was shown then; it is shown again
+		// first, since a hidden one (a collected nitro bottle) would not get the message.
 		foreach (GameObject resetObject in ResetGameObject)
-			if (resetObject)
+			if (resetObject) {
+				resetObject.SetActive (true);
 				resetObject.SendMessage ("ResetObject", SendMessageOptions.DontRequireReceiver);
+			}
 	}
 
 	public void Pause ()
