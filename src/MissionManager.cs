@@ -136,6 +136,9 @@ public class MissionManager : MonoBehaviour {
             VehicleManager.driving.active = false;
 
         }
+        else {
+            countdown = -1;
+        }
         #endregion
         #region action script
         // add an action script, which runs on this script (send mission object, send mission manager, countdown finished, finish data, fail data)
@@ -162,8 +165,7 @@ public class MissionManager : MonoBehaviour {
             UITime.text = missionTime.ToString("n2");
         }
 
-        // When no countdown is configured, countdown keeps the value left from earlier, 0 on a
-        // first run, so the timer only runs after a countdown has once gone below zero.
+        // Without a countdown, countdown starts below zero, so the timer runs at once.
         if (missionActive && countdown < 0) {
 
             // count up
