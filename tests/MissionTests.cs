@@ -1,0 +1,302 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class MissionTests : TestScene
+{
+	MissionManager manager;
+
+	// The map scene with its missions, started: the car stands at the spawn.
+	void Load ()
+	{
+		RaceScene.Build ();
+		Engine.Frame ();
+		manager = MapScene.MissionManager;
+	}
+
+	static Collider Car { get { return VehicleManager.driving.GetComponent<Collider> (); } }
+
+	static void Enter (Component trigger, Collider car = null)
+	{
+		trigger.SendMessage ("OnTriggerEnter", car ?? Car);
+	}
+
+	static string Text (GameObject panel, int index)
+	{
+		return panel.transform.GetChild (index).GetComponent<Text> ().text;
+	}
+
+	static void Click (GameObject panel, int index)
+	{
+		panel.transform.GetChild (index).GetComponent<Button> ().onClick.Invoke ();
+	}
+
+	// Drives into the zone and taps Start; frames runs the countdown that far (201: text hidden).
+	void Start (StartMission zone, int frames = 201)
+	{
+		Enter (zone);
+		MapScene.StartButton.onClick.Invoke ();
+		Engine.Frames (frames);
+	}
+
+	// The triggers of the mission's path copy, in path order.
+	AIPathObject[] Points { get { return manager.GetComponentsInChildren<AIPathObject> (); } }
+
+	void Lap (Collider car = null)
+	{
+		foreach (AIPathObject point in Points) Enter (point, car);
+	}
+
+	// The AI cars the race spawned, found where they stand at its spawn points.
+	static DrivingAI[] AICars ()
+	{
+		Transform spawns = RaceScene.RaceScript.AISpawns;
+		return Enumerable.Range (0, spawns.childCount).Select (i => Physics.OverlapSphere (spawns.GetChild (i).position, 0.1f)
+			.Select (c => c.GetComponent<DrivingAI> ()).Single (ai => ai)).ToArray ();
+	}
+
+	string[] StartPanel ()
+	{
+		return new[] { manager.UIStartMissionName.text, manager.UIStartMissionDiscription.text, manager.UIStartMissionReward.text };
+	}
+
+	[Fact]
+	public void StartZoneShowsItsMissionAndStartsOnlyTheZoneTheCarIsIn ()
+	{
+		Load ();
+		Enter (RaceScene.RaceZone);
+		Assert.Equal (new[] { "Street Race", "Beat the AI cars over two laps.", $"{1000:n0} Coins" }, StartPanel ());
+		Assert.Equal (new[] { Color.red, Color.red, Color.red }, manager.UIStartDifficultyStars.Select (s => s.color));
+		RaceScene.RaceZone.SendMessage ("OnTriggerExit", Car);
+		Assert.False (manager.UIStartPanel.activeSelf);
+
+		Options.Language = 1;
+		Engine.Frame ();
+		Assert.Equal ("Checkpoint-Jagd", MapScene.StartZone.textMesh.text);
+		Enter (MapScene.StartZone);
+		Assert.True (manager.UIStartPanel.activeSelf);
+		Assert.Equal (new[] { "Checkpoint-Jagd", "Erreiche jeden Checkpoint, bevor die Zeit abläuft.", "up to 1,500 Coins" }, StartPanel ());
+		Assert.Equal (new[] { Color.yellow, Color.yellow, Color.white }, manager.UIStartDifficultyStars.Select (s => s.color));
+		MapScene.StartButton.onClick.Invoke ();
+		Assert.Same (MapScene.CheckpointMission, manager.currentMission);
+		Assert.False (manager.UIStartPanel.activeSelf);
+	}
+
+	[Fact]
+	public void NoStartPanelWhilePausedNoRewardTextWithoutRewardAndTheLiteZone ()
+	{
+		Load ();
+		MapScene.IngameUI.Pause ();
+		Enter (RaceScene.RaceZone);
+		Assert.False (manager.UIStartPanel.activeSelf);
+		MapScene.IngameUI.Resume ();
+		RaceScene.Race.finishCoinReward = false;
+		Enter (RaceScene.RaceZone);
+		Assert.Equal ("", manager.UIStartMissionReward.text);
+
+		GameObject panel = new GameObject ("LitePanel");
+		panel.SetActive (false);
+		StartMissionLite lite = new GameObject ("StartMissionLite").AddComponent<StartMissionLite> ();
+		lite.Panel = panel;
+		lite.ingameUI = MapScene.IngameUI;
+		Enter (lite);
+		Assert.True (panel.activeSelf);
+		lite.SendMessage ("OnTriggerExit", Car);
+		Assert.False (panel.activeSelf);
+		MapScene.IngameUI.Pause ();
+		Enter (lite);
+		Assert.False (panel.activeSelf);
+	}
+
+	[Fact]
+	public void MissionCountsDownHoldsTheCarAndFinishesAfterItsLap ()
+	{
+		Load ();
+		Driving car = VehicleManager.driving;
+		Start (RaceScene.TimeTrialZone, 0);
+		Assert.False (MapScene.StartZone.gameObject.activeInHierarchy);
+		Assert.False (manager.UIStartPanel.activeSelf);
+		Assert.True (car.transform.position == new Vector3 (100, 0.5f, 0));
+		Assert.Same (RaceScene.Path, car.aIPath);
+		List<string> shown = new List<string> ();
+		for (int i = 0; i < 201; i++) {
+			Engine.Frame ();
+			string text = manager.countdownText.gameObject.activeSelf ? manager.countdownText.text + (car.active ? "" : " held") : "hidden";
+			if (shown.LastOrDefault () != text) shown.Add (text);
+		}
+		Assert.Equal (new[] { "3 held", "2 held", "1 held", "Go!", "hidden" }, shown);
+		Assert.Equal ($"{0.98:n2}", Text (manager.missionUIs, 0));
+
+		// Out of order a point counts for nothing; in order a lap ends the mission at 20 s.
+		Enter (Points[1]);
+		Assert.Equal (0, car.currentPathObject);
+		Engine.Frames (950);
+		Lap ();
+		GameObject panel = manager.FinishPanel;
+		Assert.Equal (new[] { $"Time: {20:n2} sec", $"+{300:n0} Coins" }, new[] { Text (panel, 1), Text (panel, 2) });
+		Assert.Equal (300, GlobalVariables.Coins);
+		Assert.False (car.active);
+		Assert.False (MapScene.IngameUI.GameUI.activeSelf);
+		Engine.Frame ();
+		Assert.Equal (0, manager.transform.childCount);
+		Assert.False (manager.missionUIs);
+		Assert.True (MapScene.StartZone.gameObject.activeInHierarchy);
+
+		Click (panel, 3);
+		Engine.Frame ();
+		Assert.False (panel);
+		Assert.True (car.active);
+		Assert.True (MapScene.IngameUI.GameUI.activeSelf);
+	}
+
+	[Fact]
+	public void FailPanelRestartsWhenAllowedAndCancelEndsTheMission ()
+	{
+		Load ();
+		Start (RaceScene.TimeTrialZone, 1701);
+		GameObject panel = manager.FailPanel;
+		Assert.Equal (new[] { $"Time: {30:n2} sec", $"+{50:n0} Coins" }, new[] { Text (panel, 1), Text (panel, 2) });
+		Assert.Equal (50, GlobalVariables.Coins);
+		Click (panel, 4);
+		Engine.Frame ();
+		Assert.False (panel);
+		Assert.True (manager.missionActive);
+		Assert.Equal ("3", manager.countdownText.text);
+		Assert.False (VehicleManager.driving.active);
+		Assert.Single (manager.GetComponentsInChildren<ActionScript_TimeRace> ());
+
+		manager.CancelMission ();
+		Engine.Frame ();
+		Assert.False (manager.missionActive);
+		Assert.True (VehicleManager.driving.active);
+		Assert.Equal (0, manager.transform.childCount);
+		Assert.True (RaceScene.TimeTrialZone.gameObject.activeInHierarchy);
+
+		RaceScene.TimeTrial.CanRestart = false;
+		RaceScene.TimeTrial.FailTime = 1;
+		Start (RaceScene.TimeTrialZone, 260);
+		Assert.False (manager.FailPanel.transform.GetChild (4).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void MissionWithoutCountdownTimesAtOnceAndFinishesAtItsPosition ()
+	{
+		Load ();
+		Mission mission = RaceScene.TimeTrial;
+		mission.countdown = false;
+		mission.reachPosition = true;
+		mission.ReachPositionVec = new Vector3 (100, 0.5f, 200);
+		mission.ReachPositionRadius = 5;
+		Start (RaceScene.TimeTrialZone, 50);
+		Assert.True (VehicleManager.driving.active);
+		Assert.Equal (1, manager.missionTime, 3);
+		VehicleManager.Vehicle.transform.position = new Vector3 (103, 0.5f, 197);
+		Engine.Frame ();
+		Assert.True (manager.FinishPanel);
+	}
+
+	[Fact]
+	public void CheckpointsCountThePlayerOnlyAndPayTheTierOfTheTimeLeft ()
+	{
+		Load ();
+		Start (MapScene.StartZone);
+		GameObject ui = manager.missionUIs;
+		DrivingAI ai = ((GameObject)Object.Instantiate (manager.AIVehicles[0])).GetComponent<DrivingAI> ();
+		ai.active = false;
+		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single (), ai.GetComponent<Collider> ());
+		Engine.Frame ();
+		Assert.Equal (new[] { $"{9:n2}", "0/3" }, new[] { Text (ui, 0), Text (ui, 1) });
+
+		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single ());
+		Assert.Equal ($"+{5:n1}", Text (ui, 2));
+		Assert.True (ui.transform.GetChild (2).GetComponent<Animation> ().IsPlaying ("CheckpointAddTime"));
+		Engine.Frame ();
+		Assert.Equal (new[] { $"{13.98:n2}", "1/3" }, new[] { Text (ui, 0), Text (ui, 1) });
+		Engine.Frames (500);
+		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single ());
+		Engine.Frame ();
+		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single ());
+		Assert.Equal ($"+{500:n0} Coins", Text (manager.FinishPanel, 2));
+	}
+
+	[Fact]
+	public void RaceSpawnsHeldAICarsAndPaysThePlayersPosition ()
+	{
+		GlobalVariables.CurrentCar = 5;
+		Load ();
+		Start (RaceScene.RaceZone, 1);
+		DrivingAI[] ais = AICars ();
+		Assert.All (ais, ai => Assert.Contains (ai.name, new[] { "AICar4(Clone)", "AICar5(Clone)", "AICar6(Clone)" }));
+		Assert.All (ais, ai => Assert.Same (RaceScene.Path, ai.aIPath));
+		Engine.Frames (149);
+		Assert.All (ais, ai => Assert.Equal (200000, ai.leftWheel.brakeTorque));
+		Engine.Frames (51);
+		Assert.All (ais, ai => Assert.True (ai.active));
+		GameObject ui = manager.missionUIs;
+		Assert.Equal (new[] { "1.", "1/2" }, new[] { Text (ui, 2), Text (ui, 4) });
+
+		// The first AI car is a lap and a point ahead when the player ends lap 2 in 4 s after a 6 s lap.
+		Lap (ais[0].GetComponent<Collider> ());
+		Lap (ais[0].GetComponent<Collider> ());
+		Enter (Points[0], ais[0].GetComponent<Collider> ());
+		Engine.Frames (250);
+		Lap ();
+		Engine.Frame ();
+		Assert.Equal (new[] { "2.", "2/2" }, new[] { Text (ui, 2), Text (ui, 4) });
+		Engine.Frames (200);
+		Lap ();
+		GameObject panel = manager.FinishPanel;
+		Assert.Equal (new[] { $"Best Lap: {4:n2} sec", $"+{600:n0} Coins", "Position: 2." }, new[] { Text (panel, 1), Text (panel, 2), Text (panel, 4) });
+		Assert.Equal (600, GlobalVariables.Coins);
+		Engine.Frames (2);
+		Assert.All (ais, ai => Assert.False (ai));
+	}
+
+	[Fact]
+	public void RacePositionGoesByLapThenPointThenDistanceAndFourthGetsTheLastReward ()
+	{
+		Load ();
+		Start (RaceScene.RaceZone, 1);
+		DrivingAI[] ais = AICars ();
+		Engine.Frames (151);
+		GameObject ui = manager.missionUIs;
+		VehicleManager.Vehicle.transform.position = new Vector3 (100, 0.5f, -20);
+		Engine.Frame ();
+		Assert.Equal ("4.", Text (ui, 2));
+		Enter (Points[0]);
+		Engine.Frame ();
+		Assert.Equal ("1.", Text (ui, 2));
+		Enter (Points[0], ais[0].GetComponent<Collider> ());
+		Enter (Points[1], ais[0].GetComponent<Collider> ());
+		Engine.Frame ();
+		Assert.Equal ("2.", Text (ui, 2));
+		Lap (ais[1].GetComponent<Collider> ());
+		Engine.Frame ();
+		Assert.Equal ("3.", Text (ui, 2));
+
+		foreach (DrivingAI ai in ais) {
+			while (ai.Laps < 2) Enter (Points[ai.currentPathObject], ai.GetComponent<Collider> ());
+			Enter (Points[0], ai.GetComponent<Collider> ());
+		}
+		Lap ();
+		Lap ();
+		Assert.Equal (new[] { $"+{100:n0} Coins", "Position: 4." }, new[] { Text (manager.FinishPanel, 2), Text (manager.FinishPanel, 4) });
+	}
+
+	[Fact]
+	public void TimeTrialPaysTheTierOfItsTime ()
+	{
+		Load ();
+		Start (RaceScene.TimeTrialZone, 551);
+		Lap ();
+		Assert.Equal ($"+{1000:n0} Coins", Text (manager.FinishPanel, 2));
+		Click (manager.FinishPanel, 3);
+		Start (RaceScene.TimeTrialZone, 1451);
+		Lap ();
+		Assert.Equal ($"+{100:n0} Coins", Text (manager.FinishPanel, 2));
+		Assert.Equal (1100, GlobalVariables.Coins);
+	}
+}

@@ -1,0 +1,146 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The map scene (MapScene) with the rest of its missions, as its scene file holds them: one AI car
+/// prefab per MissionManager.AIVehicles entry, the race path prefab (a loop of four AIPathObject
+/// triggers), the race (mission 1, ActionScript_Race with three AI spawns) and the time trial
+/// (mission 2, ActionScript_TimeRace), each with its start zone.
+/// </summary>
+public static class RaceScene
+{
+	public static AIPath Path;
+	public static Mission Race, TimeTrial;
+	public static ActionScript_Race RaceScript;
+	public static ActionScript_TimeRace TimeTrialScript;
+	public static StartMission RaceZone, TimeTrialZone;
+
+	public static void Build ()
+	{
+		MapScene.Build ();
+		Transform prefabs = MapScene.Prefabs.transform;
+		MissionManager manager = MapScene.MissionManager;
+		manager.AIVehicles = Enumerable.Range (0, 15).Select (i => BuildAICar ("AICar" + i, prefabs).gameObject).ToArray ();
+
+		Path = Child ("RacePath", prefabs, Vector3.zero).AddComponent<AIPath> ();
+		foreach (Vector3 point in new[] { new Vector3 (100, 1, 60), new Vector3 (100, 1, 160), new Vector3 (160, 1, 160), new Vector3 (160, 1, 0) }) {
+			GameObject trigger = Child ("Point", Path.transform, point);
+			trigger.transform.localScale = new Vector3 (16, 4, 6);
+			trigger.AddComponent<Collider> ();
+			trigger.AddComponent<AIPathObject> ();
+		}
+		// The editor numbers the points and fills PathObjects while the path is edited.
+		Path.GetPathObjects ();
+
+		RaceScript = Child ("ActionScript_Race", prefabs, Vector3.zero).AddComponent<ActionScript_Race> ();
+		RaceScript.AISpawns = Child ("AISpawns", RaceScript.transform, Vector3.zero).transform;
+		foreach (Vector3 spawn in new[] { new Vector3 (94, 0.5f, 0), new Vector3 (106, 0.5f, 0), new Vector3 (100, 0.5f, -8) })
+			Child ("Spawn", RaceScript.AISpawns, spawn);
+		RaceScript.Rewards = new[] { 1000, 600, 300, 100 };
+		Race = PathMission ("Street Race", "Straßenrennen", "Beat the AI cars over two laps.", "Schlage die KI-Autos in zwei Runden.", RaceScript);
+		Race.Laps = 2;
+		Race.Difficulty = 2;
+		Race.UIFinishPanel = Panel ("RaceFinishPanel", "Title", "BestLap", "Coins", "OkButton", "Position");
+		Race.UIFinishTimeIndex = -1;
+		Race.UIsMission = Panel ("RaceUI", "Time", "PositionLabel", "Position", "LapLabel", "Lap");
+
+		TimeTrialScript = Child ("ActionScript_TimeRace", prefabs, Vector3.zero).AddComponent<ActionScript_TimeRace> ();
+		TimeTrialScript.RewardTimes = new[] { 24f, 16f, 10f, 0f };
+		TimeTrialScript.Rewards = new[] { 100, 300, 600, 1000 };
+		TimeTrial = PathMission ("Time Trial", "Zeitfahren", "One lap, as fast as you can.", "Eine Runde, so schnell du kannst.", TimeTrialScript);
+		TimeTrial.failTime = true;
+		TimeTrial.FailTime = 30;
+		TimeTrial.FailTimeIsBiggerThan = true;
+		TimeTrial.FailCoinReward = 50;
+		TimeTrial.UIFinishPanel = MapScene.CheckpointMission.UIFinishPanel;
+		TimeTrial.UIFailPanel = MapScene.CheckpointMission.UIFailPanel;
+		TimeTrial.UIsMission = Panel ("TimeTrialUI", "Time");
+
+		manager.missions = new[] { MapScene.CheckpointMission, Race, TimeTrial };
+		RaceZone = Zone (1, new Vector3 (40, 1, 15));
+		TimeTrialZone = Zone (2, new Vector3 (-40, 1, 15));
+	}
+
+	/// <summary>
+	/// An AI car prefab: the car body of MapScene tagged AIVehicle, with DrivingAI; its vehicle
+	/// colliders are on layer 13, the layer the AI's sensors look for.
+	/// </summary>
+	public static DrivingAI BuildAICar (string name, Transform parent)
+	{
+		MapScene.CarParts parts = MapScene.BuildCarBody (name, "AIVehicle", parent);
+		DrivingAI ai = parts.Root.AddComponent<DrivingAI> ();
+		ai.leftWheel = parts.Wheels[0];
+		ai.rightWheel = parts.Wheels[1];
+		ai.BleftWheel = parts.Wheels[2];
+		ai.BrightWheel = parts.Wheels[3];
+		ai.leftWheelMD = parts.WheelModels[0];
+		ai.rightWheelMD = parts.WheelModels[1];
+		ai.BleftWheelMD = parts.WheelModels[2];
+		ai.BrightWheelMD = parts.WheelModels[3];
+		ai.centerOfMass = parts.CenterOfMass;
+		ai.NitroParticles = parts.NitroParticles;
+		ai.audioMixer = parts.Mixer;
+		ai.maxTorque = 1500;
+		ai.maxBrakeTorque = 3000;
+		ai.MaxSpeed = 120;
+		ai.GearBox = new float[] { 40, 70, 100, 130, 250 };
+		foreach (string cube in new[] { "Cube2", "Cube22" })
+			parts.Root.transform.FindChild (cube).gameObject.layer = 13;
+		return ai;
+	}
+
+	// Along the race path from the start line, 3 s countdown, time counting up.
+	static Mission PathMission (string name, string nameDE, string description, string descriptionDE, Component actionScript)
+	{
+		Mission mission = new Mission ();
+		mission.MissionName = name;
+		mission.MissionNameDE = nameDE;
+		mission.MissionDiscription = description;
+		mission.MissionDiscriptionDE = descriptionDE;
+		mission.ActionScript = actionScript.gameObject;
+		mission.countdown = true;
+		mission.CountdownTime = 3;
+		mission.startPosition = true;
+		mission.StartPositionVec = new Vector3 (100, 0.5f, 0);
+		mission.StartPositionQuat = Quaternion.identity;
+		mission.completePath = true;
+		mission.AIPath = Path;
+		mission.finishCoinReward = true;
+		mission.FinishCoinReward = 1000;
+		return mission;
+	}
+
+	static StartMission Zone (int missionIndex, Vector3 position)
+	{
+		GameObject zone = Child ("StartMission", MapScene.StartZones.transform, position);
+		zone.transform.localScale = new Vector3 (6, 2, 6);
+		zone.AddComponent<Collider> ();
+		StartMission start = zone.AddComponent<StartMission> ();
+		start.missionManager = MapScene.MissionManager;
+		start.MissionIndex = missionIndex;
+		return start;
+	}
+
+	static GameObject Child (string name, Transform parent, Vector3 position)
+	{
+		GameObject child = new GameObject (name);
+		child.transform.SetParent (parent);
+		child.transform.localPosition = position;
+		return child;
+	}
+
+	// A prefab UI root with one child per name: a Button where the name ends in Button, else a Text.
+	static GameObject Panel (string name, params string[] children)
+	{
+		GameObject panel = new GameObject (name, typeof (RectTransform));
+		panel.transform.SetParent (MapScene.Prefabs.transform);
+		foreach (string child in children) {
+			GameObject part = new GameObject (child, typeof (RectTransform));
+			part.transform.SetParent (panel.transform);
+			if (child.EndsWith ("Button")) part.AddComponent<Button> ();
+			else part.AddComponent<Text> ();
+		}
+		return panel;
+	}
+}
