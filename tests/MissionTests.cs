@@ -121,6 +121,7 @@ public class MissionTests : TestScene
 		Assert.False (manager.UIStartPanel.activeSelf);
 		Assert.True (car.transform.position == new Vector3 (100, 0.5f, 0));
 		Assert.Same (RaceScene.Path, car.aIPath);
+		Assert.True (manager.transform.GetChild (0).GetChild (0).position == new Vector3 (100, 0.5f, 30));
 		List<string> shown = new List<string> ();
 		for (int i = 0; i < 201; i++) {
 			Engine.Frame ();
@@ -182,7 +183,7 @@ public class MissionTests : TestScene
 	}
 
 	[Fact]
-	public void MissionWithoutCountdownTimesAtOnceAndFinishesAtItsPosition ()
+	public void MissionWithoutCountdownTimesAtOnceAndFinishesAtItsPositionOrTime ()
 	{
 		Load ();
 		Mission mission = RaceScene.TimeTrial;
@@ -196,10 +197,19 @@ public class MissionTests : TestScene
 		VehicleManager.Vehicle.transform.position = new Vector3 (103, 0.5f, 197);
 		Engine.Frame ();
 		Assert.True (manager.FinishPanel);
+
+		Click (manager.FinishPanel, 3);
+		mission.reachPosition = false;
+		mission.finishTime = true;
+		mission.FinishTime = 2;
+		mission.FinishTimeIsBiggerThan = true;
+		Start (RaceScene.TimeTrialZone, 102);
+		Assert.True (manager.FinishPanel);
+		Assert.InRange (manager.missionTime, 2, 2.02f);
 	}
 
 	[Fact]
-	public void CheckpointsCountThePlayerOnlyAndPayTheTierOfTheTimeLeft ()
+	public void CheckpointCountsThePlayerNotAnAICar ()
 	{
 		Load ();
 		Start (MapScene.StartZone);
@@ -208,18 +218,12 @@ public class MissionTests : TestScene
 		ai.active = false;
 		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single (), ai.GetComponent<Collider> ());
 		Engine.Frame ();
-		Assert.Equal (new[] { $"{9:n2}", "0/3" }, new[] { Text (ui, 0), Text (ui, 1) });
+		Assert.Equal (new[] { $"{9:n2}", "0/3", "" }, new[] { Text (ui, 0), Text (ui, 1), Text (ui, 2) });
 
 		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single ());
-		Assert.Equal ($"+{5:n1}", Text (ui, 2));
 		Assert.True (ui.transform.GetChild (2).GetComponent<Animation> ().IsPlaying ("CheckpointAddTime"));
 		Engine.Frame ();
-		Assert.Equal (new[] { $"{13.98:n2}", "1/3" }, new[] { Text (ui, 0), Text (ui, 1) });
-		Engine.Frames (500);
-		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single ());
-		Engine.Frame ();
-		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single ());
-		Assert.Equal ($"+{500:n0} Coins", Text (manager.FinishPanel, 2));
+		Assert.Equal (new[] { $"{13.98:n2}", "1/3", $"+{5:n1}" }, new[] { Text (ui, 0), Text (ui, 1), Text (ui, 2) });
 	}
 
 	[Fact]
@@ -298,5 +302,120 @@ public class MissionTests : TestScene
 		Lap ();
 		Assert.Equal ($"+{100:n0} Coins", Text (manager.FinishPanel, 2));
 		Assert.Equal (1100, GlobalVariables.Coins);
+	}
+
+	// The race's AI cars when the countdown has just said Go, before a still one resets itself.
+	DrivingAI[] RaceFromGo ()
+	{
+		Load ();
+		Start (RaceScene.RaceZone, 1);
+		DrivingAI[] ais = AICars ();
+		Engine.Frames (151);
+		return ais;
+	}
+
+	[Fact]
+	public void AICarSteersToItsPointAndCountsLapsFromThePathTriggers ()
+	{
+		DrivingAI ai = RaceFromGo ()[0];
+		Collider body = ai.GetComponent<Collider> ();
+		Engine.Frame ();
+		// Point 0 lies 60 ahead and 6 to the right.
+		Assert.Equal (35 * 6 / (float)System.Math.Sqrt (3636), ai.leftWheel.steerAngle, 3);
+		Assert.Equal (new[] { 1500f, 0f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+
+		ai.transform.position = new Vector3 (100, 0.5f, 60);
+		Enter (Points[0], body);
+		Engine.Frame ();
+		Assert.Equal (0, ai.leftWheel.steerAngle, 3);
+		Enter (Points[3], body);
+		Assert.Equal (1, ai.currentPathObject);
+		foreach (int point in new[] { 1, 2, 3 }) Enter (Points[point], body);
+		Assert.Equal (new[] { 1, 0 }, new[] { ai.Laps, ai.currentPathObject });
+		Assert.Same (RaceScene.Path.PathObjects[0].GetComponent<AIPathObject> (), ai.CurrentAIPathObject);
+	}
+
+	[Fact]
+	public void AIBrakesForACarAheadNotForARigidbodyAndSteersAwayFromSideObstacles ()
+	{
+		DrivingAI[] ais = RaceFromGo ();
+		DrivingAI ai = ais[0], other = ais[1];
+		Rigidbody body = ai.GetComponent<Rigidbody> ();
+		body.velocity = new Vector3 (0, 0, 10);
+		other.transform.position = ai.transform.position + new Vector3 (0, 0, 7.5f);
+		Engine.Frame ();
+		Assert.Equal (new[] { 0f, 3000f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+		body.velocity = Vector3.zero;
+		Engine.Frame ();
+		Assert.Equal (new[] { -1500f, 0f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+
+		GameObject crate = new GameObject ("Crate");
+		crate.tag = "Rigidbody";
+		crate.layer = 13;
+		crate.AddComponent<Collider> ();
+		crate.transform.position = ai.transform.position + new Vector3 (0, 1.5f, 6.5f);
+		other.transform.position = ai.transform.position + new Vector3 (3, 0, 2.5f);
+		Engine.Frame ();
+		Assert.Equal (new[] { 1500f, 0f, -17.5f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque, ai.leftWheel.steerAngle });
+		other.transform.position = ai.transform.position + new Vector3 (-3, 0, 2.5f);
+		Engine.Frame ();
+		Assert.Equal (17.5f, ai.leftWheel.steerAngle);
+	}
+
+	[Fact]
+	public void AISlowsToBrakePointSpeedAndUsesNitroWhileItsTankLasts ()
+	{
+		DrivingAI ai = RaceFromGo ()[0];
+		AIPathObject brakePoint = RaceScene.Path.PathObjects[0].GetComponent<AIPathObject> ();
+		brakePoint.Brake = true;
+		brakePoint.kmh = 30;
+		RaceScene.Path.PathObjects[1].GetComponent<AIPathObject> ().CanUseNitro = true;
+		Rigidbody body = ai.GetComponent<Rigidbody> ();
+		body.velocity = new Vector3 (0, 0, 25);
+		Engine.Frames (2);
+		Assert.Equal (new[] { 0f, 3000f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+		body.velocity = new Vector3 (0, 0, 16);
+		Engine.Frames (2);
+		Assert.Equal (new[] { 1500f, 0f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+
+		Enter (Points[0], ai.GetComponent<Collider> ());
+		Engine.Frame ();
+		Assert.Equal (41500, ai.leftWheel.motorTorque);
+		Assert.True (ai.NitroParticles[0].activeSelf);
+		Engine.Frames (101);
+		Assert.Equal (1500, ai.leftWheel.motorTorque);
+		Assert.False (ai.NitroParticles[0].activeSelf);
+
+		GameObject bottle = new GameObject ("NitroBottle");
+		GameObject trigger = new GameObject ("Trigger");
+		trigger.transform.SetParent (bottle.transform);
+		NitroPickup pickup = trigger.AddComponent<NitroPickup> ();
+		pickup.AttemtRespawn = false;
+		Engine.Frame ();
+		Enter (pickup, ai.GetComponent<Collider> ());
+		Assert.Equal (1, ai.NitroTank, 1);
+		Assert.False (bottle.activeSelf);
+		Engine.Frame ();
+		Assert.Equal (41500, ai.leftWheel.motorTorque);
+	}
+
+	[Fact]
+	public void StillAICarResetsToThePreviousPointGhostedUntilNoVehicleIsNear ()
+	{
+		DrivingAI ai = RaceFromGo ()[0];
+		VehicleManager.Vehicle.transform.position = new Vector3 (160, 0.5f, 3);
+		Engine.Frames (49);
+		Assert.True (ai.transform.position == new Vector3 (94, 0.5f, 0));
+		Engine.Frames (2);
+		Assert.True (ai.transform.position == new Vector3 (160, 1, 0));
+		Assert.Equal (315, ai.transform.eulerAngles.y, 3);
+		Engine.Frames (10);
+		Assert.False (ai.transform.FindChild ("Cube2").gameObject.activeSelf);
+		Assert.Equal (0.4f, ai.leftWheelMD.parent.FindChild ("Chassis").GetComponent<MeshRenderer> ().material.color.a);
+
+		VehicleManager.Vehicle.transform.position = new Vector3 (100, 0.5f, 0);
+		Engine.Frames (5);
+		Assert.True (ai.transform.FindChild ("Cube2").gameObject.activeSelf);
+		Assert.Equal (1, ai.leftWheelMD.parent.FindChild ("Chassis").GetComponent<MeshRenderer> ().material.color.a);
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// The map scene (MapScene) with the rest of its missions, as its scene file holds them: one AI car
 /// prefab per MissionManager.AIVehicles entry, the race path prefab (a loop of four AIPathObject
 /// triggers), the race (mission 1, ActionScript_Race with three AI spawns) and the time trial
-/// (mission 2, ActionScript_TimeRace), each with its start zone.
+/// (mission 2, ActionScript_TimeRace, with a cone on the road), each with its start zone.
 /// </summary>
 public static class RaceScene
 {
@@ -56,6 +56,9 @@ public static class RaceScene
 		TimeTrial.UIFinishPanel = MapScene.CheckpointMission.UIFinishPanel;
 		TimeTrial.UIFailPanel = MapScene.CheckpointMission.UIFailPanel;
 		TimeTrial.UIsMission = Panel ("TimeTrialUI", "Time");
+		GameObject cone = Child ("Cone", prefabs, new Vector3 (100, 0.5f, 30));
+		cone.AddComponent<Collider> ();
+		TimeTrial.Props = new[] { cone };
 
 		manager.missions = new[] { MapScene.CheckpointMission, Race, TimeTrial };
 		RaceZone = Zone (1, new Vector3 (40, 1, 15));
