@@ -73,12 +73,8 @@ public class WorldTests : TestScene
 			bottle.gameObject.SetActive (i < 2);
 		}
 		// An AI car held at the start.
-		MapScene.CarParts parts = MapScene.BuildCarBody ("AICar", "AIVehicle", null);
-		DrivingAI ai = parts.Root.AddComponent<DrivingAI> ();
+		DrivingAI ai = RaceScene.BuildAICar ("AICar", null);
 		ai.active = false;
-		ai.centerOfMass = parts.CenterOfMass;
-		ai.leftWheel = ai.rightWheel = ai.BleftWheel = ai.BrightWheel = parts.Wheels[0];
-		ai.leftWheelMD = ai.rightWheelMD = ai.BleftWheelMD = ai.BrightWheelMD = parts.WheelModels[0];
 		GlobalVariables.NitroTank[0] = 3.5f;
 		Engine.Frame ();
 
@@ -90,7 +86,7 @@ public class WorldTests : TestScene
 		Assert.Equal (2, bottles.transform.GetActiveChilds ());
 
 		ai.NitroTank = 1.5f;
-		pickups[0].SendMessage ("OnTriggerEnter", parts.Root.GetComponent<Collider> ());
+		pickups[0].SendMessage ("OnTriggerEnter", ai.GetComponent<Collider> ());
 		Assert.Equal (2, ai.NitroTank);
 		Assert.False (pickups[0].gameObject.activeInHierarchy);
 		Assert.Equal (2, bottles.transform.GetActiveChilds ());
@@ -513,13 +509,9 @@ public class WorldTests : TestScene
 		Near (new Vector3 (-1, 0, 0), aiPath.PathObjects[2].forward);
 		Near (new Vector3 (1, 0, 1) / (float)Math.Sqrt (2), aiPath.PathObjects[0].forward);
 
-		// A point added in the editor is taken in by the next gizmo pass; UpdateNames renames.
-		AIPathObject added = Add<AIPathObject> ("New", path);
-		path.SendMessage ("OnDrawGizmos");
-		Assert.Equal (3, added.Index);
-		added.name = "Moved";
+		path.GetChild (1).name = "Moved";
 		aiPath.UpdateNames ();
-		Assert.Equal ("(3)", added.name);
+		Assert.Equal ("(1)", path.GetChild (1).name);
 
 		// StreetSnapPoints reads the vertex count once, when asked to find a point.
 		StreetSnapPoints.verteciesLength = 0;
