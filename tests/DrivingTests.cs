@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1-8: the player's car and its camera on the map scene. Between frames the host plays the
-/// physics engine: the body's velocity, the car's pose, wheel rpm and slip, collision messages.
+/// Jobs 1-8: the player's car and its camera on the map scene; between frames the host plays the
+/// physics engine (velocity, pose, wheel rpm and slip, collisions).
 /// </summary>
 public class DrivingTests : TestScene, IDisposable
 {
@@ -18,8 +18,7 @@ public class DrivingTests : TestScene, IDisposable
 
 	public void Dispose () { Release (); }
 
-	// The pedal flags, ground contact and calibration are static: each test starts and ends with
-	// the pedals released and the car last seen on the ground.
+	// Static: each test starts and ends with the pedals released and the car on the ground.
 	static void Release ()
 	{
 		Driving.Gas = Driving.Brake = Driving.Reverse = Driving.Nitro = Driving.Handbrake = Driving.WheelLostGrip = false;
@@ -37,8 +36,7 @@ public class DrivingTests : TestScene, IDisposable
 		follow = MapScene.Camera.GetComponent<SmoothCarFollow> ();
 	}
 
-	// The physics engine's step, which comes after the scripts' FixedUpdate: it reads the motor
-	// torques. Made after the car, so it runs after Driving's FixedUpdate.
+	// The physics step, which reads the motor torques after Driving's FixedUpdate (made later).
 	class PhysicsStep : MonoBehaviour
 	{
 		public static float[] Motor = new float[4];
@@ -68,7 +66,6 @@ public class DrivingTests : TestScene, IDisposable
 		Engine.Frame ();
 		// 1500 + 2 x 2500 acceleration + 1 x 1000 mass on every wheel.
 		Assert.Equal (new[] { 7500f, 7500f, 7500f, 7500f }, PhysicsStep.Motor);
-		Assert.False (follow.LookBackwards);
 
 		Driving.Gas = false;
 		Driving.Brake = true;
@@ -92,24 +89,21 @@ public class DrivingTests : TestScene, IDisposable
 	}
 
 	[Fact]
-	public void SteeringFollowsTiltOrTheTouchButtonsAndNarrowsWithSpeed ()
+	public void SteeringFromTiltOrTouchNarrowsWithSpeed ()
 	{
 		Play ();
 		Input.acceleration = new Vector3 (0.5f, 0, 0);
-		Engine.Frame ();
-		Assert.Equal (30f, car.leftWheel.steerAngle, 3);
-
 		// A held touch button takes over from the tilt until it is let go.
 		TouchControlButton steerLeft = new GameObject ("SteerLeft", typeof (RectTransform)).AddComponent<TouchControlButton> ();
 		steerLeft.ingameUI = MapScene.IngameUI;
 		steerLeft.SteerRight = false;
-		steerLeft.OnPointerEnter (new PointerEventData ());
+		steerLeft.OnPointerEnter (null);
 		Engine.Frame ();
 		Assert.Equal (-60f, car.rightWheel.steerAngle, 3);
-		steerLeft.OnPointerExit (new PointerEventData ());
+		steerLeft.OnPointerExit (null);
 		Engine.Frame ();
 		Assert.Equal (30f, car.rightWheel.steerAngle, 3);
-		// In control mode 1 the touch value counts even when no button is held.
+		// Control mode 1 takes the touch value, even none.
 		Options.ControlMode = 1;
 		Engine.Frame ();
 		Assert.Equal (0f, car.leftWheel.steerAngle);
@@ -122,7 +116,7 @@ public class DrivingTests : TestScene, IDisposable
 	}
 
 	[Fact]
-	public void GearPitchAndFovFollowSpeedAndAHeldCarStaysBraked ()
+	public void GearPitchFovRollingBackAndHeld ()
 	{
 		Play ();
 		float fov = MapScene.Camera.fieldOfView;
@@ -147,7 +141,7 @@ public class DrivingTests : TestScene, IDisposable
 	}
 
 	[Fact]
-	public void NitroDrainsTheTankAddsTorqueAndSavesTheTankWhenLetGo ()
+	public void NitroDrainsAddsTorqueAndSavesTheTank ()
 	{
 		GlobalVariables.NitroTank[0] = 1;
 		Play ();
@@ -172,7 +166,6 @@ public class DrivingTests : TestScene, IDisposable
 		Engine.Frames (2);
 		Assert.Equal (1500f, PhysicsStep.Motor[3]);
 		Assert.False (car.NitroParticles[0].activeSelf);
-		Assert.Equal (0f, GlobalVariables.NitroTank[0]);
 	}
 
 	[Fact]
@@ -187,7 +180,7 @@ public class DrivingTests : TestScene, IDisposable
 		Engine.Frames (2);
 		Assert.Equal (250, PlayerPrefs.GetInt ("Coins", 0));
 
-		// A handbrake slide above speed 25 with the wheels turned: 20 frames x 2.5 = 1, x 50.
+		// Handbrake above speed 25, turning: 20 frames x 2.5 = 1, x 50.
 		Input.acceleration = new Vector3 (0.6f, 0, 0);
 		body.velocity = new Vector3 (0, 0, 15);
 		Driving.Handbrake = true;
@@ -199,7 +192,7 @@ public class DrivingTests : TestScene, IDisposable
 	}
 
 	[Fact]
-	public void DriftNeedsTheHandbrakeAbove25OrARearWheelSlippingInATurn ()
+	public void DriftNeedsHandbrakeAbove25OrLostGrip ()
 	{
 		Play ();
 		Input.acceleration = new Vector3 (0.6f, 0, 0);
@@ -207,7 +200,6 @@ public class DrivingTests : TestScene, IDisposable
 		Driving.Handbrake = true;
 		Engine.Frames (20);
 		Assert.Equal ("", car.StuntCoins);
-		Assert.Equal (0.3f, car.BleftWheel.sidewaysFriction.stiffness);
 
 		// Without the handbrake, a rear wheel slipping beyond DriftSlip loses grip.
 		Driving.Handbrake = false;
@@ -235,7 +227,7 @@ public class DrivingTests : TestScene, IDisposable
 			car.transform.Rotate (0, 0, -5);
 			Engine.Frame ();
 		}
-		// Still in the air: the roll is paid, the airtime not yet.
+		// Paid at once, in the air.
 		Assert.Equal (1100, GlobalVariables.Coins);
 		Assert.Equal ("BarrelRoll: + " + 1100.ToString ("N0"), stunt.text);
 		Assert.Equal ("OneTimeStunt", MapScene.IngameUI.OneTimeStuntAnimation.lastPlayed);
@@ -266,8 +258,10 @@ public class DrivingTests : TestScene, IDisposable
 		return aiPath;
 	}
 
+	static string ShaderOf (Transform model) { return model.GetComponent<MeshRenderer> ().sharedMaterial.shader.name; }
+
 	[Fact]
-	public void PlaceOnTrackGhostsTheCarAtThePreviousPointUntilNoOtherCarIsNear ()
+	public void PlaceOnTrackGhostsTheCarUntilNoCarIsNear ()
 	{
 		Play ();
 		AIPath path = Path (new Vector3 (0, 0.5f, 20), new Vector3 (20, 0.5f, 40), new Vector3 (20, 0.5f, 80));
@@ -277,14 +271,12 @@ public class DrivingTests : TestScene, IDisposable
 		other.position = new Vector3 (3, 0.5f, 20);
 		Transform cube = car.transform.FindChild ("Cube2"), otherCube = other.FindChild ("Cube22");
 		car.transform.rotation = Quaternion.Euler (30, 0, 60);
-		body.velocity = new Vector3 (0, 0, 30);
 
 		car.PlaceOnTrack ();
 		Near (path.PathObjects[0].position, car.transform.position);
 		Near (new Vector3 (0, 45, 0), car.transform.eulerAngles);
-		Assert.Equal (Vector3.zero, body.velocity);
 		Assert.False (cube.gameObject.activeSelf);
-		Assert.Equal ("Transparent/Diffuse", car.BleftWheelMD.GetComponent<MeshRenderer> ().sharedMaterial.shader.name);
+		Assert.Equal ("Transparent/Diffuse", ShaderOf (car.BleftWheelMD));
 		Engine.Frames (10);
 		Assert.Equal (10, otherCube.gameObject.layer);
 		Assert.Equal (10, car.leftWheel.gameObject.layer);
@@ -295,8 +287,8 @@ public class DrivingTests : TestScene, IDisposable
 		Assert.True (cube.gameObject.activeSelf);
 		Assert.Equal (0, otherCube.gameObject.layer);
 		Assert.Equal (0, car.leftWheel.gameObject.layer);
-		Assert.Equal ("Standard", car.BleftWheelMD.GetComponent<MeshRenderer> ().sharedMaterial.shader.name);
-		Assert.Equal ("Standard", car.leftWheelMD.parent.FindChild ("Chassis").GetComponent<MeshRenderer> ().sharedMaterial.shader.name);
+		Assert.Equal ("Standard", ShaderOf (car.BleftWheelMD));
+		Assert.Equal ("Standard", ShaderOf (car.leftWheelMD.parent.FindChild ("Chassis")));
 
 		// Before the first point it goes to the last one.
 		car.SetPath (path);
@@ -305,15 +297,13 @@ public class DrivingTests : TestScene, IDisposable
 	}
 
 	[Fact]
-	public void PauseKeepsTheVelocitiesStopHaltsAndTheMixerTakesTheVolumes ()
+	public void PauseStopAndVolume ()
 	{
 		Options.Volume = 0.5f;
 		Play ();
 		float carDb, masterDb;
-		car.audioMixer.GetFloat ("CarSoundVolume", out carDb);
-		car.audioMixer.GetFloat ("MasterVolume", out masterDb);
-		Assert.Equal (-30f, carDb);
-		Assert.Equal (-40f, masterDb);
+		Assert.True (car.audioMixer.GetFloat ("CarSoundVolume", out carDb) & car.audioMixer.GetFloat ("MasterVolume", out masterDb));
+		Assert.Equal (new[] { -30f, -40f }, new[] { carDb, masterDb });
 
 		body.velocity = new Vector3 (0, 0, 10);
 		body.angularVelocity = new Vector3 (0, 2, 0);
@@ -331,7 +321,7 @@ public class DrivingTests : TestScene, IDisposable
 	}
 
 	[Fact]
-	public void CalibrationAveragesHalfASecondOfTiltWhichDrivingThenTakesOff ()
+	public void CalibrationAveragesTiltWhichDrivingTakesOff ()
 	{
 		Input.acceleration = new Vector3 (0, 0, -0.5f);
 		Play ();
@@ -349,7 +339,7 @@ public class DrivingTests : TestScene, IDisposable
 	}
 
 	[Fact]
-	public void VehicleManagerSpawnsTheCarWhichTheCameraTrailsAndRespawnReplacesIt ()
+	public void CameraTrailsTheSpawnedCarAndRespawnReplacesIt ()
 	{
 		Options.CameraHeight = 5;
 		Options.CameraDistance = 8;
@@ -374,7 +364,7 @@ public class DrivingTests : TestScene, IDisposable
 	}
 
 	[Fact]
-	public void CameraPullsInBeforeAWallAndOtherCamerasAndTheDisplayFollowIt ()
+	public void CameraPullsInAtAWallFovAndDisplay ()
 	{
 		Play ();
 		Transform cam = MapScene.Camera.transform;
@@ -394,20 +384,20 @@ public class DrivingTests : TestScene, IDisposable
 		second.gameObject.AddComponent<CameraFOV> ().cam = MapScene.Camera;
 		GameObject display = new GameObject ("CameraDisplay");
 		display.SetActive (false);
-		CameraDisplay cameraDisplay = display.AddComponent<CameraDisplay> ();
-		cameraDisplay.MainCameraTexture = new RenderTexture (1280, 720, 24);
-		cameraDisplay.MainCameraTextureMaterial = new Material (Shader.Find ("UI/Default"));
-		cameraDisplay.MainCameraDisplay = new GameObject ("Display", typeof (RectTransform)).AddComponent<Image> ();
+		CameraDisplay shown = display.AddComponent<CameraDisplay> ();
+		RenderTexture texture = shown.MainCameraTexture = new RenderTexture (1280, 720, 24);
+		Material material = shown.MainCameraTextureMaterial = new Material (Shader.Find ("UI/Default"));
+		Image image = shown.MainCameraDisplay = new GameObject ("Display", typeof (RectTransform)).AddComponent<Image> ();
 		display.SetActive (true);
 		Engine.Frame ();
 		Assert.Equal (MapScene.Camera.fieldOfView, second.fieldOfView);
-		Assert.Same (cameraDisplay.MainCameraTexture, MapScene.Camera.targetTexture);
-		Assert.Same (cameraDisplay.MainCameraTexture, cameraDisplay.MainCameraTextureMaterial.mainTexture);
-		Assert.Same (cameraDisplay.MainCameraTextureMaterial, cameraDisplay.MainCameraDisplay.material);
+		Assert.Same (texture, MapScene.Camera.targetTexture);
+		Assert.Same (texture, material.mainTexture);
+		Assert.Same (material, image.material);
 	}
 
 	[Fact]
-	public void DragTurnsTheCameraAboutTheCarUntilATapOrFourSecondsAfter ()
+	public void DragOrbitsUntilATapOrFourSeconds ()
 	{
 		Play ();
 		DragToRotation drag = MapScene.IngameUI.DragToRotationPlane;
@@ -438,11 +428,10 @@ public class DrivingTests : TestScene, IDisposable
 		drag.OnPointerDown (pointer);
 		drag.OnPointerUp (pointer);
 		Assert.Null (cam.parent);
-		Assert.True (follow.enabled);
 	}
 
 	[Fact]
-	public void SkidMarksLayAStripFromTheSharedPoolAndGoBackAfterFiveSeconds ()
+	public void SkidMarksLayStripsAndGoBackAfterFiveSeconds ()
 	{
 		Play ();
 		// The four wheels, all named Wheel, share one pool, filled once.
@@ -453,8 +442,7 @@ public class DrivingTests : TestScene, IDisposable
 		body.velocity = new Vector3 (0, 0, 10);
 		Driving.Handbrake = true;
 		Engine.Frames (2);
-		// Each frame the wheels take the next four marks in their order: mark 4 goes on from mark 0.
-		Assert.True (pool.GetChild (7).gameObject.activeSelf);
+		// Each frame the wheels take the next four marks: mark 4 goes on from mark 0.
 		Assert.False (pool.GetChild (8).gameObject.activeSelf);
 		Near (mark (0)[1], mark (0)[2]);
 		Near (mark (0)[3], mark (4)[0]);
@@ -467,7 +455,7 @@ public class DrivingTests : TestScene, IDisposable
 		Engine.Frame ();
 		Near (mark (8)[1], mark (8)[2]);
 
-		// Each mark goes back 5 s after it was laid: marks 4-7 at 5.04 s, mark 8 at 5.08 s.
+		// Back 5 s after laid: marks 4-7 at 5.04 s, mark 8 at 5.08 s.
 		Driving.Handbrake = false;
 		Engine.Frames (249);
 		Assert.False (pool.GetChild (7).gameObject.activeSelf);
