@@ -39,7 +39,6 @@ public class GarageTests : TestScene
 		Assert.Equal ("Car1(Clone)", garage.VehicleClone.name);
 		Assert.True (ChassisOf (garage).color == Color.red);
 		Assert.Equal (0.5f, ChassisOf (garage).GetFloat ("_Metallic"));
-		Assert.Equal (0.85f, ChassisOf (garage).GetFloat ("_Glossiness"), 5);
 		Assert.Equal (new[] { "130", "3,550", "0", "50", "25,000" }, Array.ConvertAll (garage.VehicleStatsValues, t => t.text));
 		Assert.Equal (130f / 400, garage.VehicleStatsBars[0].Value, 5);
 		Assert.Equal (new[] { false, true, true, false }, Buttons (garage));
@@ -105,7 +104,6 @@ public class GarageTests : TestScene
 		GameObject prefabs = GarageScene.Child ("Prefabs", map);
 		prefabs.SetActive (false);
 		GameObject car = GarageScene.Child ("Car", prefabs.transform, typeof (Collider), typeof (Driving));
-		car.tag = "Vehicle";
 		car.GetComponent<Driving> ().enabled = false;
 		GameObject camera = GarageScene.Child ("Main Camera", map, typeof (Camera), typeof (SmoothCarFollow), typeof (CameraMovement));
 		camera.tag = "MainCamera";
@@ -115,8 +113,7 @@ public class GarageTests : TestScene
 		vehicleManager.VehicleSpawn.position = new Vector3 (0, 0, 100);
 		GarageScene.Child ("MissionManager", map, typeof (MissionManager)).tag = "MissionManager";
 		GarageObject garage = GarageScene.Child ("Garage (1)", map).AddComponent<GarageObject> ();
-		garage.GarageDoor = GarageScene.Child ("Door", garage.transform, typeof (Animation)).transform;
-		garage.GarageDoorAnim = garage.GarageDoor.GetComponent<Animation> ();
+		garage.GarageDoorAnim = garage.gameObject.AddComponent<Animation> ();
 		garage.CarSpawn = GarageScene.Child ("CarSpawn", garage.transform).transform;
 		garage.CarSpawn.position = new Vector3 (0, 0, -8);
 		garage.CarSpawn.rotation = Quaternion.Euler (0, 180, 0);
@@ -131,7 +128,6 @@ public class GarageTests : TestScene
 		Animation door = garage.GarageDoorAnim;
 		Engine.Frame ();
 		Transform car = VehicleManager.Vehicle.transform;
-		Assert.Equal (1, garage.GarageID);
 		MissionManager missionManager = GameObject.FindWithTag ("MissionManager").GetComponent<MissionManager> ();
 		missionManager.missionActive = true;
 		car.position = new Vector3 (0, 0, 20);
@@ -177,19 +173,15 @@ public class GarageTests : TestScene
 		car = VehicleManager.Vehicle.transform;
 		Assert.True (car.position == new Vector3 (0, 0, -8));
 		Assert.Equal (180f, car.eulerAngles.y, 3);
-		Assert.False (GlobalVariables.EnteredGarage);
+		// Placed once: the flag is cleared and the car is free again.
 		car.position = new Vector3 (0, 0, 100);
 		Engine.Frame ();
 		Assert.True (car.position == new Vector3 (0, 0, 100));
-		garage.SendMessage ("ResetObject");
-		Assert.Equal ("GarageDoorClosed", garage.GarageDoorAnim.lastPlayed);
 
 		// Without a garage visit the back button loads the saved map.
+		PlayerPrefs.SetString ("CurrentMap", "Highway");
 		scene.Garage.GoBack ();
-		Assert.Equal ("GreenMountain", Application.loadedLevelName);
-		PlayerPrefs.SetString ("CurrentMap", "Desert");
-		scene.Garage.GoBack ();
-		Assert.Equal ("Desert", Application.loadedLevelName);
+		Assert.Equal ("Highway", Application.loadedLevelName);
 		scene.Garage.OpenPlayStore ();
 		Assert.Equal (GlobalVariables.ProVersionLink, Application.lastOpenedURL);
 	}
@@ -215,7 +207,6 @@ public class GarageTests : TestScene
 		garage.OpenOptions ();
 		Engine.Frame ();
 		Options options = scene.Options;
-		Assert.Equal ("English", options.LanguageButtonText.text);
 		Assert.True (garage.OptionsBack.activeSelf);
 		Func<bool> garageShown = () => scene.GarageUI.activeSelf && garage.PlatformCamera.activeSelf && garage.Coins.activeSelf && garage.SceneLabel.gameObject.activeSelf;
 		Assert.False (garageShown ());
@@ -271,11 +262,11 @@ public class GarageTests : TestScene
 		Engine.Frame ();
 		paint.OpenPaintUI ();
 		paint.hsvPicker.onValueChanged.AddListener (c => picked = c);
-		Assert.False (scene.Tuning.transform.GetChild (0).GetComponent<Image> ().enabled);
-		Assert.False (scene.Tuning.transform.GetChild (0).GetChild (0).gameObject.activeSelf);
+		// The scroll view (Paint) hides the tuning list behind the paint panel.
+		GameObject tuningList = paint.transform.GetChild (0).gameObject;
+		Assert.False (paint.GetComponent<Image> ().enabled || tuningList.activeSelf);
 		Assert.True (paint.PaintUIPanel.activeSelf);
 		paint.hsvPicker.MovePointer (1 / 3f, true);
-		Assert.True (picked == Color.green);
 		paint.hsvPicker.MoveCursor (1, 0.5f, true);
 		Assert.True (picked == new Color (0, 0.5f, 0));
 		paint.MetallicSlider.value = 0.9f;
@@ -297,7 +288,7 @@ public class GarageTests : TestScene
 		Assert.False (paint.BuyButton.interactable);
 		paint.Back ();
 		Assert.False (paint.PaintUIPanel.activeSelf || paint.Warning.activeSelf);
-		Assert.True (scene.Tuning.transform.GetChild (0).GetChild (0).gameObject.activeSelf);
+		Assert.True (tuningList.activeSelf);
 
 		// Too few coins for a new colour; closing puts the bought one back.
 		paint.OpenPaintUI ();

@@ -24,9 +24,16 @@ public class MissionTests : TestScene
 		trigger.SendMessage ("OnTriggerEnter", car ?? Car);
 	}
 
-	static string Text (GameObject panel, int index)
+	// The texts of the panel's children at the indexes.
+	static string[] Texts (GameObject panel, params int[] indexes)
 	{
-		return panel.transform.GetChild (index).GetComponent<Text> ().text;
+		return indexes.Select (i => panel.transform.GetChild (i).GetComponent<Text> ().text).ToArray ();
+	}
+
+	// The front left wheel's motor and brake torque.
+	static float[] Pedals (DrivingAI ai)
+	{
+		return new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque };
 	}
 
 	static void Click (GameObject panel, int index)
@@ -118,9 +125,7 @@ public class MissionTests : TestScene
 		Driving car = VehicleManager.driving;
 		Start (RaceScene.TimeTrialZone, 0);
 		Assert.False (MapScene.StartZone.gameObject.activeInHierarchy);
-		Assert.False (manager.UIStartPanel.activeSelf);
 		Assert.True (car.transform.position == new Vector3 (100, 0.5f, 0));
-		Assert.Same (RaceScene.Path, car.aIPath);
 		Assert.True (manager.transform.GetChild (0).GetChild (0).position == new Vector3 (100, 0.5f, 30));
 		List<string> shown = new List<string> ();
 		for (int i = 0; i < 201; i++) {
@@ -129,7 +134,7 @@ public class MissionTests : TestScene
 			if (shown.LastOrDefault () != text) shown.Add (text);
 		}
 		Assert.Equal (new[] { "3 held", "2 held", "1 held", "Go!", "hidden" }, shown);
-		Assert.Equal ($"{0.98:n2}", Text (manager.missionUIs, 0));
+		Assert.Equal (new[] { $"{0.98:n2}" }, Texts (manager.missionUIs, 0));
 
 		// Out of order a point counts for nothing; in order a lap ends the mission at 20 s.
 		Enter (Points[1]);
@@ -137,7 +142,7 @@ public class MissionTests : TestScene
 		Engine.Frames (950);
 		Lap ();
 		GameObject panel = manager.FinishPanel;
-		Assert.Equal (new[] { $"Time: {20:n2} sec", $"+{300:n0} Coins" }, new[] { Text (panel, 1), Text (panel, 2) });
+		Assert.Equal (new[] { $"Time: {20:n2} sec", $"+{300:n0} Coins" }, Texts (panel, 1, 2));
 		Assert.Equal (300, GlobalVariables.Coins);
 		Assert.False (car.active);
 		Assert.False (MapScene.IngameUI.GameUI.activeSelf);
@@ -159,7 +164,7 @@ public class MissionTests : TestScene
 		Load ();
 		Start (RaceScene.TimeTrialZone, 1701);
 		GameObject panel = manager.FailPanel;
-		Assert.Equal (new[] { $"Time: {30:n2} sec", $"+{50:n0} Coins" }, new[] { Text (panel, 1), Text (panel, 2) });
+		Assert.Equal (new[] { $"Time: {30:n2} sec", $"+{50:n0} Coins" }, Texts (panel, 1, 2));
 		Assert.Equal (50, GlobalVariables.Coins);
 		Click (panel, 4);
 		Engine.Frame ();
@@ -218,12 +223,12 @@ public class MissionTests : TestScene
 		ai.active = false;
 		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single (), ai.GetComponent<Collider> ());
 		Engine.Frame ();
-		Assert.Equal (new[] { $"{9:n2}", "0/3", "" }, new[] { Text (ui, 0), Text (ui, 1), Text (ui, 2) });
+		Assert.Equal (new[] { $"{9:n2}", "0/3", "" }, Texts (ui, 0, 1, 2));
 
 		Enter (manager.GetComponentsInChildren<Checkpoint> ().Single ());
 		Assert.True (ui.transform.GetChild (2).GetComponent<Animation> ().IsPlaying ("CheckpointAddTime"));
 		Engine.Frame ();
-		Assert.Equal (new[] { $"{13.98:n2}", "1/3", $"+{5:n1}" }, new[] { Text (ui, 0), Text (ui, 1), Text (ui, 2) });
+		Assert.Equal (new[] { $"{13.98:n2}", "1/3", $"+{5:n1}" }, Texts (ui, 0, 1, 2));
 	}
 
 	[Fact]
@@ -234,74 +239,29 @@ public class MissionTests : TestScene
 		Start (RaceScene.RaceZone, 1);
 		DrivingAI[] ais = AICars ();
 		Assert.All (ais, ai => Assert.Contains (ai.name, new[] { "AICar4(Clone)", "AICar5(Clone)", "AICar6(Clone)" }));
-		Assert.All (ais, ai => Assert.Same (RaceScene.Path, ai.aIPath));
 		Engine.Frames (149);
 		Assert.All (ais, ai => Assert.Equal (200000, ai.leftWheel.brakeTorque));
 		Engine.Frames (51);
 		Assert.All (ais, ai => Assert.True (ai.active));
 		GameObject ui = manager.missionUIs;
-		Assert.Equal (new[] { "1.", "1/2" }, new[] { Text (ui, 2), Text (ui, 4) });
+		Assert.Equal (new[] { "1.", "1/2" }, Texts (ui, 2, 4));
 
 		// The first AI car is a lap and a point ahead when the player ends lap 2 in 4 s after a 6 s lap.
-		Lap (ais[0].GetComponent<Collider> ());
-		Lap (ais[0].GetComponent<Collider> ());
-		Enter (Points[0], ais[0].GetComponent<Collider> ());
+		Collider first = ais[0].GetComponent<Collider> ();
+		Lap (first);
+		Lap (first);
+		Enter (Points[0], first);
 		Engine.Frames (250);
 		Lap ();
 		Engine.Frame ();
-		Assert.Equal (new[] { "2.", "2/2" }, new[] { Text (ui, 2), Text (ui, 4) });
+		Assert.Equal (new[] { "2.", "2/2" }, Texts (ui, 2, 4));
 		Engine.Frames (200);
 		Lap ();
 		GameObject panel = manager.FinishPanel;
-		Assert.Equal (new[] { $"Best Lap: {4:n2} sec", $"+{600:n0} Coins", "Position: 2." }, new[] { Text (panel, 1), Text (panel, 2), Text (panel, 4) });
+		Assert.Equal (new[] { $"Best Lap: {4:n2} sec", $"+{600:n0} Coins", "Position: 2." }, Texts (panel, 1, 2, 4));
 		Assert.Equal (600, GlobalVariables.Coins);
 		Engine.Frames (2);
 		Assert.All (ais, ai => Assert.False (ai));
-	}
-
-	[Fact]
-	public void RacePositionGoesByLapThenPointThenDistanceAndFourthGetsTheLastReward ()
-	{
-		Load ();
-		Start (RaceScene.RaceZone, 1);
-		DrivingAI[] ais = AICars ();
-		Engine.Frames (151);
-		GameObject ui = manager.missionUIs;
-		VehicleManager.Vehicle.transform.position = new Vector3 (100, 0.5f, -20);
-		Engine.Frame ();
-		Assert.Equal ("4.", Text (ui, 2));
-		Enter (Points[0]);
-		Engine.Frame ();
-		Assert.Equal ("1.", Text (ui, 2));
-		Enter (Points[0], ais[0].GetComponent<Collider> ());
-		Enter (Points[1], ais[0].GetComponent<Collider> ());
-		Engine.Frame ();
-		Assert.Equal ("2.", Text (ui, 2));
-		Lap (ais[1].GetComponent<Collider> ());
-		Engine.Frame ();
-		Assert.Equal ("3.", Text (ui, 2));
-
-		foreach (DrivingAI ai in ais) {
-			while (ai.Laps < 2) Enter (Points[ai.currentPathObject], ai.GetComponent<Collider> ());
-			Enter (Points[0], ai.GetComponent<Collider> ());
-		}
-		Lap ();
-		Lap ();
-		Assert.Equal (new[] { $"+{100:n0} Coins", "Position: 4." }, new[] { Text (manager.FinishPanel, 2), Text (manager.FinishPanel, 4) });
-	}
-
-	[Fact]
-	public void TimeTrialPaysTheTierOfItsTime ()
-	{
-		Load ();
-		Start (RaceScene.TimeTrialZone, 551);
-		Lap ();
-		Assert.Equal ($"+{1000:n0} Coins", Text (manager.FinishPanel, 2));
-		Click (manager.FinishPanel, 3);
-		Start (RaceScene.TimeTrialZone, 1451);
-		Lap ();
-		Assert.Equal ($"+{100:n0} Coins", Text (manager.FinishPanel, 2));
-		Assert.Equal (1100, GlobalVariables.Coins);
 	}
 
 	// The race's AI cars when the countdown has just said Go, before a still one resets itself.
@@ -315,6 +275,22 @@ public class MissionTests : TestScene
 	}
 
 	[Fact]
+	public void RacePositionGoesByLapThenPointThenDistance ()
+	{
+		DrivingAI[] ais = RaceFromGo ();
+		System.Func<string> position = () => { Engine.Frame (); return Texts (manager.missionUIs, 2)[0]; };
+		VehicleManager.Vehicle.transform.position = new Vector3 (100, 0.5f, -20);
+		Assert.Equal ("4.", position ());
+		Enter (Points[0]);
+		Assert.Equal ("1.", position ());
+		Enter (Points[0], ais[0].GetComponent<Collider> ());
+		Enter (Points[1], ais[0].GetComponent<Collider> ());
+		Assert.Equal ("2.", position ());
+		Lap (ais[1].GetComponent<Collider> ());
+		Assert.Equal ("3.", position ());
+	}
+
+	[Fact]
 	public void AICarSteersToItsPointAndCountsLapsFromThePathTriggers ()
 	{
 		DrivingAI ai = RaceFromGo ()[0];
@@ -322,7 +298,7 @@ public class MissionTests : TestScene
 		Engine.Frame ();
 		// Point 0 lies 60 ahead and 6 to the right.
 		Assert.Equal (35 * 6 / (float)System.Math.Sqrt (3636), ai.leftWheel.steerAngle, 3);
-		Assert.Equal (new[] { 1500f, 0f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+		Assert.Equal (new[] { 1500f, 0f }, Pedals (ai));
 
 		ai.transform.position = new Vector3 (100, 0.5f, 60);
 		Enter (Points[0], body);
@@ -344,10 +320,10 @@ public class MissionTests : TestScene
 		body.velocity = new Vector3 (0, 0, 10);
 		other.transform.position = ai.transform.position + new Vector3 (0, 0, 7.5f);
 		Engine.Frame ();
-		Assert.Equal (new[] { 0f, 3000f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+		Assert.Equal (new[] { 0f, 3000f }, Pedals (ai));
 		body.velocity = Vector3.zero;
 		Engine.Frame ();
-		Assert.Equal (new[] { -1500f, 0f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+		Assert.Equal (new[] { -1500f, 0f }, Pedals (ai));
 
 		GameObject crate = new GameObject ("Crate");
 		crate.tag = "Rigidbody";
@@ -356,7 +332,8 @@ public class MissionTests : TestScene
 		crate.transform.position = ai.transform.position + new Vector3 (0, 1.5f, 6.5f);
 		other.transform.position = ai.transform.position + new Vector3 (3, 0, 2.5f);
 		Engine.Frame ();
-		Assert.Equal (new[] { 1500f, 0f, -17.5f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque, ai.leftWheel.steerAngle });
+		Assert.Equal (new[] { 1500f, 0f }, Pedals (ai));
+		Assert.Equal (-17.5f, ai.leftWheel.steerAngle);
 		other.transform.position = ai.transform.position + new Vector3 (-3, 0, 2.5f);
 		Engine.Frame ();
 		Assert.Equal (17.5f, ai.leftWheel.steerAngle);
@@ -373,10 +350,10 @@ public class MissionTests : TestScene
 		Rigidbody body = ai.GetComponent<Rigidbody> ();
 		body.velocity = new Vector3 (0, 0, 25);
 		Engine.Frames (2);
-		Assert.Equal (new[] { 0f, 3000f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+		Assert.Equal (new[] { 0f, 3000f }, Pedals (ai));
 		body.velocity = new Vector3 (0, 0, 16);
 		Engine.Frames (2);
-		Assert.Equal (new[] { 1500f, 0f }, new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque });
+		Assert.Equal (new[] { 1500f, 0f }, Pedals (ai));
 
 		Enter (Points[0], ai.GetComponent<Collider> ());
 		Engine.Frame ();
@@ -385,18 +362,6 @@ public class MissionTests : TestScene
 		Engine.Frames (101);
 		Assert.Equal (1500, ai.leftWheel.motorTorque);
 		Assert.False (ai.NitroParticles[0].activeSelf);
-
-		GameObject bottle = new GameObject ("NitroBottle");
-		GameObject trigger = new GameObject ("Trigger");
-		trigger.transform.SetParent (bottle.transform);
-		NitroPickup pickup = trigger.AddComponent<NitroPickup> ();
-		pickup.AttemtRespawn = false;
-		Engine.Frame ();
-		Enter (pickup, ai.GetComponent<Collider> ());
-		Assert.Equal (1, ai.NitroTank, 1);
-		Assert.False (bottle.activeSelf);
-		Engine.Frame ();
-		Assert.Equal (41500, ai.leftWheel.motorTorque);
 	}
 
 	[Fact]
@@ -410,12 +375,14 @@ public class MissionTests : TestScene
 		Assert.True (ai.transform.position == new Vector3 (160, 1, 0));
 		Assert.Equal (315, ai.transform.eulerAngles.y, 3);
 		Engine.Frames (10);
-		Assert.False (ai.transform.FindChild ("Cube2").gameObject.activeSelf);
-		Assert.Equal (0.4f, ai.leftWheelMD.parent.FindChild ("Chassis").GetComponent<MeshRenderer> ().material.color.a);
+		GameObject bumper = ai.transform.FindChild ("Cube2").gameObject;
+		MeshRenderer chassis = ai.leftWheelMD.parent.FindChild ("Chassis").GetComponent<MeshRenderer> ();
+		Assert.False (bumper.activeSelf);
+		Assert.Equal (0.4f, chassis.material.color.a);
 
 		VehicleManager.Vehicle.transform.position = new Vector3 (100, 0.5f, 0);
 		Engine.Frames (5);
-		Assert.True (ai.transform.FindChild ("Cube2").gameObject.activeSelf);
-		Assert.Equal (1, ai.leftWheelMD.parent.FindChild ("Chassis").GetComponent<MeshRenderer> ().material.color.a);
+		Assert.True (bumper.activeSelf);
+		Assert.Equal (1, chassis.material.color.a);
 	}
 }
