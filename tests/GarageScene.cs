@@ -43,8 +43,8 @@ public class GarageScene
 		Garage.PlatformCamera = new GameObject ("PlatformCamera");
 		Garage.CanvasTransform = canvas;
 		Garage.SceneLabel = UI ("SceneLabel", canvas, typeof (Text)).GetComponent<Text> ();
-		Garage.Coins = UI ("Coins", canvas, typeof (Text), typeof (Coins));
-		Garage.PlayStoreButton = UI ("PlayStore", canvas, typeof (Button));
+		Garage.Coins = UI ("Coins", canvas);
+		Garage.PlayStoreButton = UI ("PlayStore", canvas);
 		Garage.OptionsBack = UI ("OptionsBack", canvas);
 		Garage.OptionsBack.SetActive (false);
 		GarageUI = UI ("GarageUI", canvas);
@@ -69,7 +69,6 @@ public class GarageScene
 		Tuning.TuningPrices = new[] { 100, 500, 100, 100, 100, 100, 200 };
 		GameObject scrollView = UI ("ScrollView", tuningPanel.transform, typeof (Image), typeof (ScrollRect), typeof (Paint));
 		Fill (Tuning, UI ("TuningList", scrollView.transform).transform);
-		UI ("Scrollbar", scrollView.transform);
 		Paint = scrollView.GetComponent<Paint> ();
 		Paint.garage = Garage;
 		Paint.ColorPrice = 500;

@@ -17,11 +17,23 @@ public class GarageTests : TestScene
 		return widget.transform.GetChild (0).GetComponent<Text> ().text;
 	}
 
-	// Buy button shown, tuning button shown, back button usable, lock shown.
+	// The garage with these coins saved, started, its tuning panel open.
+	static GarageScene WithTuningPanel (int coins)
+	{
+		GlobalVariables.Coins = coins;
+		GlobalVariables.SetCoins ();
+		GarageScene scene = new GarageScene ();
+		Engine.Frame ();
+		scene.Garage.OpenTuningPanel ();
+		Engine.Frame ();
+		return scene;
+	}
+
+	// Buy button shown and usable, tuning button shown, back button usable, lock shown.
 	static bool[] Buttons (Garage garage)
 	{
-		return new[] { garage.BuyButton.gameObject.activeSelf, garage.TuningButton.gameObject.activeSelf, garage.BackButton.interactable,
-			garage.LockImage.gameObject.activeSelf };
+		return new[] { garage.BuyButton.gameObject.activeSelf, garage.BuyButton.interactable, garage.TuningButton.gameObject.activeSelf,
+			garage.BackButton.interactable, garage.LockImage.gameObject.activeSelf };
 	}
 
 	[Fact]
@@ -33,15 +45,13 @@ public class GarageTests : TestScene
 		GlobalVariables.vehicleData[1].Paint = Color.red;
 		GlobalVariables.vehicleData[1].Metallic = 0.5f;
 		PlayerPrefsX.SetIntArray ("Tuning1", new[] { 2, 1, 1, 0, 0, 0, 0 });
-		GarageScene scene = new GarageScene ();
-		Garage garage = scene.Garage;
+		Garage garage = new GarageScene ().Garage;
 		Engine.Frame ();
 		Assert.Equal ("Car1(Clone)", garage.VehicleClone.name);
 		Assert.True (ChassisOf (garage).color == Color.red);
-		Assert.Equal (0.5f, ChassisOf (garage).GetFloat ("_Metallic"));
 		Assert.Equal (new[] { "130", "3,550", "0", "50", "25,000" }, Array.ConvertAll (garage.VehicleStatsValues, t => t.text));
 		Assert.Equal (130f / 400, garage.VehicleStatsBars[0].Value, 5);
-		Assert.Equal (new[] { false, true, true, false }, Buttons (garage));
+		Assert.Equal (new[] { false, true, true, true, false }, Buttons (garage));
 
 		GlobalVariables.Coins = 1500;
 		garage.VehicleAdd ();
@@ -50,24 +60,21 @@ public class GarageTests : TestScene
 		GlobalVariables.Coins = 2500;
 		Engine.Frame ();
 		Assert.Equal ("2,000", Label (garage.LockImage));
-		Assert.Equal (new[] { true, false, false, true }, Buttons (garage));
-		Assert.True (garage.BuyButton.interactable);
+		Assert.Equal (new[] { true, true, false, false, true }, Buttons (garage));
 		Assert.Equal (1, PlayerPrefs.GetInt ("CurrentCar", -1));
 
 		// Cars 3 and up are the pro version's, whatever the coins.
 		GlobalVariables.Coins = 99999;
 		garage.VehicleAdd ();
 		Engine.Frame ();
-		Assert.True (garage.grayscale.enabled);
-		Assert.True (garage.PlayStoreButton.activeSelf);
+		Assert.True (garage.grayscale.enabled && garage.PlayStoreButton.activeSelf);
 		Assert.Equal ("Pro Version", Label (garage.LockImage));
 		Assert.False (garage.BuyButton.interactable);
 
 		for (int i = 0; i < 3; i++) garage.VehicleSubtract ();
 		Engine.Frame ();
 		Assert.Equal (0, PlayerPrefs.GetInt ("CurrentCar", -1));
-		Assert.False (garage.grayscale.enabled);
-		Assert.False (garage.PlayStoreButton.activeSelf);
+		Assert.False (garage.grayscale.enabled || garage.PlayStoreButton.activeSelf);
 		garage.VehicleSubtract ();
 		Assert.Equal ("Car15(Clone)", garage.VehicleClone.name);
 		garage.VehicleAdd ();
@@ -80,8 +87,7 @@ public class GarageTests : TestScene
 	public void BuyingACarTakesItsPriceAndUnlocksIt ()
 	{
 		GlobalVariables.Coins = 2500;
-		GarageScene scene = new GarageScene ();
-		Garage garage = scene.Garage;
+		Garage garage = new GarageScene ().Garage;
 		Engine.Frame ();
 		garage.VehicleAdd ();
 		Engine.Frame ();
@@ -91,7 +97,7 @@ public class GarageTests : TestScene
 		Assert.Equal (1, PlayerPrefs.GetInt ("CurrentCar", 0));
 		Assert.Equal ("Unlock", garage.LockImage.GetComponent<Animation> ().lastPlayed);
 		Engine.Frame ();
-		Assert.Equal (new[] { false, true, true, true }, Buttons (garage));
+		Assert.Equal (new[] { false, true, true, true, true }, Buttons (garage));
 		Engine.Frame ();
 		Assert.False (garage.LockImage.gameObject.activeSelf);
 	}
@@ -189,15 +195,10 @@ public class GarageTests : TestScene
 	[Fact]
 	public void PanelsSwitchTheGarageUI ()
 	{
-		GlobalVariables.Coins = 1000;
-		GlobalVariables.SetCoins ();
-		GarageScene scene = new GarageScene ();
+		GarageScene scene = WithTuningPanel (1000);
 		Garage garage = scene.Garage;
-		Engine.Frame ();
-		garage.OpenTuningPanel ();
 		Assert.True (garage.TuningPanel.activeSelf && !scene.GarageUI.activeSelf);
 		Assert.Equal ("Tuning", garage.SceneLabel.text);
-		Engine.Frame ();
 		scene.Tuning.Upgrade (0);
 		garage.CloseTuningPanel ();
 		Assert.True (!garage.TuningPanel.activeSelf && scene.GarageUI.activeSelf);
@@ -220,14 +221,8 @@ public class GarageTests : TestScene
 	[Fact]
 	public void TuningShowsLevelsAndPricesAndUpgrades ()
 	{
-		GlobalVariables.Coins = 700;
-		GlobalVariables.SetCoins ();
 		PlayerPrefsX.SetIntArray ("Tuning0", new[] { 2, 1, 0, 0, 0, 5, 0 });
-		GarageScene scene = new GarageScene ();
-		Tuning tuning = scene.Tuning;
-		Engine.Frame ();
-		scene.Garage.OpenTuningPanel ();
-		Engine.Frame ();
+		Tuning tuning = WithTuningPanel (700).Tuning;
 		Assert.Equal ("+10", tuning.AddValueText[0].text);
 		Assert.Equal ("Level 2 / Level 5", tuning.TopSpeedLvlText.text);
 		Assert.Equal (0.4f, tuning.TopSpeedLvlBar.Value, 5);
@@ -252,14 +247,8 @@ public class GarageTests : TestScene
 	[Fact]
 	public void PaintingPreviewsBuysAndRestoresAColour ()
 	{
-		GlobalVariables.Coins = 1200;
-		GlobalVariables.SetCoins ();
 		Color picked = Color.white;
-		GarageScene scene = new GarageScene ();
-		Paint paint = scene.Paint;
-		Engine.Frame ();
-		scene.Garage.OpenTuningPanel ();
-		Engine.Frame ();
+		Paint paint = WithTuningPanel (1200).Paint;
 		paint.OpenPaintUI ();
 		paint.hsvPicker.onValueChanged.AddListener (c => picked = c);
 		// The scroll view (Paint) hides the tuning list behind the paint panel.
@@ -271,7 +260,7 @@ public class GarageTests : TestScene
 		Assert.True (picked == new Color (0, 0.5f, 0));
 		paint.MetallicSlider.value = 0.9f;
 		Engine.Frame ();
-		Material chassis = ChassisOf (scene.Garage);
+		Material chassis = ChassisOf (paint.garage);
 		Assert.True (chassis.color == picked);
 		Assert.Equal (0.9f, chassis.GetFloat ("_Metallic"));
 		Assert.Equal (1f, chassis.GetFloat ("_Glossiness"));

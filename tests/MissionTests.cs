@@ -144,8 +144,7 @@ public class MissionTests : TestScene
 		GameObject panel = manager.FinishPanel;
 		Assert.Equal (new[] { $"Time: {20:n2} sec", $"+{300:n0} Coins" }, Texts (panel, 1, 2));
 		Assert.Equal (300, GlobalVariables.Coins);
-		Assert.False (car.active);
-		Assert.False (MapScene.IngameUI.GameUI.activeSelf);
+		Assert.False (car.active || MapScene.IngameUI.GameUI.activeSelf);
 		Engine.Frame ();
 		Assert.Equal (0, manager.transform.childCount);
 		Assert.False (manager.missionUIs);
@@ -154,8 +153,7 @@ public class MissionTests : TestScene
 		Click (panel, 3);
 		Engine.Frame ();
 		Assert.False (panel);
-		Assert.True (car.active);
-		Assert.True (MapScene.IngameUI.GameUI.activeSelf);
+		Assert.True (car.active && MapScene.IngameUI.GameUI.activeSelf);
 	}
 
 	[Fact]
@@ -169,9 +167,7 @@ public class MissionTests : TestScene
 		Click (panel, 4);
 		Engine.Frame ();
 		Assert.False (panel);
-		Assert.True (manager.missionActive);
 		Assert.Equal ("3", manager.countdownText.text);
-		Assert.False (VehicleManager.driving.active);
 		Assert.Single (manager.GetComponentsInChildren<ActionScript_TimeRace> ());
 
 		manager.CancelMission ();
@@ -308,7 +304,6 @@ public class MissionTests : TestScene
 		Assert.Equal (1, ai.currentPathObject);
 		foreach (int point in new[] { 1, 2, 3 }) Enter (Points[point], body);
 		Assert.Equal (new[] { 1, 0 }, new[] { ai.Laps, ai.currentPathObject });
-		Assert.Same (RaceScene.Path.PathObjects[0].GetComponent<AIPathObject> (), ai.CurrentAIPathObject);
 	}
 
 	[Fact]

@@ -38,7 +38,7 @@ public static class RaceScene
 		foreach (Vector3 spawn in new[] { new Vector3 (94, 0.5f, 0), new Vector3 (106, 0.5f, 0), new Vector3 (100, 0.5f, -8) })
 			Child ("Spawn", RaceScript.AISpawns, spawn);
 		RaceScript.Rewards = new[] { 1000, 600, 300, 100 };
-		Race = PathMission ("Street Race", "Straßenrennen", "Beat the AI cars over two laps.", "Schlage die KI-Autos in zwei Runden.", RaceScript);
+		Race = PathMission ("Street Race", "Beat the AI cars over two laps.", RaceScript);
 		Race.Laps = 2;
 		Race.Difficulty = 2;
 		Race.UIFinishPanel = Panel ("RaceFinishPanel", "Title", "BestLap", "Coins", "OkButton", "Position");
@@ -48,7 +48,7 @@ public static class RaceScene
 		TimeTrialScript = Child ("ActionScript_TimeRace", prefabs, Vector3.zero).AddComponent<ActionScript_TimeRace> ();
 		TimeTrialScript.RewardTimes = new[] { 24f, 16f, 10f, 0f };
 		TimeTrialScript.Rewards = new[] { 100, 300, 600, 1000 };
-		TimeTrial = PathMission ("Time Trial", "Zeitfahren", "One lap, as fast as you can.", "Eine Runde, so schnell du kannst.", TimeTrialScript);
+		TimeTrial = PathMission ("Time Trial", "One lap, as fast as you can.", TimeTrialScript);
 		TimeTrial.failTime = true;
 		TimeTrial.FailTime = 30;
 		TimeTrial.FailTimeIsBiggerThan = true;
@@ -94,13 +94,11 @@ public static class RaceScene
 	}
 
 	// Along the race path from the start line, 3 s countdown, time counting up.
-	static Mission PathMission (string name, string nameDE, string description, string descriptionDE, Component actionScript)
+	static Mission PathMission (string name, string description, Component actionScript)
 	{
 		Mission mission = new Mission ();
 		mission.MissionName = name;
-		mission.MissionNameDE = nameDE;
 		mission.MissionDiscription = description;
-		mission.MissionDiscriptionDE = descriptionDE;
 		mission.ActionScript = actionScript.gameObject;
 		mission.countdown = true;
 		mission.CountdownTime = 3;

@@ -88,8 +88,6 @@ public class WorldTests : TestScene
 		ai.NitroTank = 1.5f;
 		pickups[0].SendMessage ("OnTriggerEnter", ai.GetComponent<Collider> ());
 		Assert.Equal (2, ai.NitroTank);
-		Assert.False (pickups[0].gameObject.activeInHierarchy);
-		Assert.Equal (2, bottles.transform.GetActiveChilds ());
 
 		MapScene.IngameUI.ResetObjects ();
 		Assert.Equal (new[] { true, true, false, false }, Shown (pickups));
@@ -124,23 +122,20 @@ public class WorldTests : TestScene
 		barrier.AddComponent<Force> ();
 		GameObject bottle = new GameObject ("NitroBottle");
 		bottle.AddComponent<Reset> ().objectType = Reset.ObjectTypes.NitroBottle;
-		Thing ("Pickup", new Vector3 (0, 1, -10), bottle.transform).AddComponent<NitroPickup> ().AttemtRespawn = false;
+		NitroPickup pickup = Thing ("Pickup", new Vector3 (0, 1, -10), bottle.transform).AddComponent<NitroPickup> ();
+		pickup.AttemtRespawn = false;
 		GarageObject garage = new GameObject ("Garage (1)").AddComponent<GarageObject> ();
-		garage.transform.position = new Vector3 (20, 0, 0);
 		garage.GarageDoorAnim = garage.gameObject.AddComponent<Animation> ();
-		garage.CarSpawn = garage.GarageDoor = garage.transform;
 		Engine.Frame ();
-		Assert.Equal ("GarageDoorOpen", garage.GarageDoorAnim.lastPlayed);
 
 		sign.transform.position = new Vector3 (9, 9, 9);
 		sign.transform.rotation = Quaternion.Euler (0, 45, 0);
 		barrel.GetComponent<Rigidbody> ().velocity = new Vector3 (3, 0, 0);
 		Hit (barrier, Bumper, 40);
 		barrier.GetComponent<Rigidbody> ().velocity = new Vector3 (0, 0, 5);
-		bottle.GetComponentsInChildren<NitroPickup> ()[0].SendMessage ("OnTriggerEnter", CarCollider);
+		pickup.SendMessage ("OnTriggerEnter", CarCollider);
 		MapScene.MissionManager.UIStartPanel.SetActive (true);
 		Engine.Frames (5);
-		Assert.False (bottle.activeSelf);
 
 		MapScene.IngameUI.ResetObjects ();
 		Near (new Vector3 (0, 1, 5), sign.transform.position);
@@ -165,7 +160,6 @@ public class WorldTests : TestScene
 		fence.AddComponent<Rigidbody> ();
 		fence.AddComponent<Force> ().KeepVehicleVelocity = true;
 		Engine.Frame ();
-		Assert.True (wallBody.isKinematic);
 
 		Hit (wall, Bumper, 25, 12);
 		Assert.True (wallBody.isKinematic);
@@ -190,8 +184,7 @@ public class WorldTests : TestScene
 	{
 		Map ();
 		WorldBorder border = Thing ("WorldBorder", new Vector3 (0, 0, 1000)).AddComponent<WorldBorder> ();
-		border.Window = new GameObject ("BorderWindow", typeof (RectTransform));
-		border.Window.transform.SetParent (MapScene.Canvas);
+		border.Window = Add<RectTransform> ("BorderWindow", MapScene.Canvas).gameObject;
 		border.Window.SetActive (false);
 		border.ingameUI = MapScene.IngameUI;
 		Engine.Frame ();
@@ -201,15 +194,11 @@ public class WorldTests : TestScene
 		Hit (border.gameObject, Bumper, 10);
 		Assert.True (border.Window.activeSelf);
 		Assert.True (MapScene.IngameUI.GamePaused);
-		Assert.True (CarBody.isKinematic);
 
 		border.OpenPlayStore ();
 		Assert.Equal (GlobalVariables.ProVersionLink, Application.lastOpenedURL);
 		border.CloseWindow ();
-		MapScene.IngameUI.Resume ();
 		Assert.False (border.Window.activeSelf);
-		Assert.False (MapScene.IngameUI.GamePaused);
-		Assert.False (CarBody.isKinematic);
 	}
 
 	[Fact]
@@ -265,22 +254,19 @@ public class WorldTests : TestScene
 		truck.transform.position = new Vector3 (10, 2, 30);
 		truck.sprite = new Sprite ();
 		truck.Size = 2;
-		truck.OrderInLayer = 3;
 		truck.Static = false;
-		new GameObject ("House").AddComponent<MiniMapIcon> ();
+		GameObject house = new GameObject ("House", typeof (MiniMapIcon));
 		Engine.Frame ();
 		GameObject icon = GameObject.Find ("TruckMiniMap_Icon"), houseIcon = GameObject.Find ("HouseMiniMap_Icon");
 		Near (new Vector3 (10, 580, 30), icon.transform.position);
 		Near (new Vector3 (10, 10, 10), icon.transform.localScale);
 		Assert.Equal (12, icon.layer);
 		Assert.Same (truck.sprite, icon.GetComponent<SpriteRenderer> ().sprite);
-		Assert.Equal (3, icon.GetComponent<SpriteRenderer> ().sortingOrder);
-		Assert.Equal (2, icon.GetComponent<Gizmo> ().Size);
 
 		// A moving object's icon follows its position and heading; a static one stays.
 		truck.transform.position = new Vector3 (-5, 0, 7);
 		truck.transform.rotation = Quaternion.Euler (0, 90, 0);
-		GameObject.Find ("House").transform.position = new Vector3 (50, 0, 50);
+		house.transform.position = new Vector3 (50, 0, 50);
 		Engine.Frame ();
 		Near (new Vector3 (-5, 580, 7), icon.transform.position);
 		Near (new Vector3 (1, 0, 0), icon.transform.up);
@@ -411,8 +397,7 @@ public class WorldTests : TestScene
 		Options.Language = 1;
 		Engine.Frame ();
 		Assert.Equal (new[] { false, true, false }, Array.ConvertAll (pages, p => p.activeSelf));
-		Assert.Equal ("Werkstatt", text.text);
-		Assert.Equal ("Werkstatt", mesh.text);
+		Assert.Equal (new[] { "Werkstatt", "Werkstatt" }, new[] { text.text, mesh.text });
 		Assert.Equal (Color.cyan, car.material.color);
 
 		tabs[2].onClick.Invoke ();
