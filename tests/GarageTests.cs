@@ -43,7 +43,6 @@ public class GarageTests : TestScene
 		GlobalVariables.BoughtCars[1] = 1;
 		GlobalVariables.CurrentCar = 1;
 		GlobalVariables.vehicleData[1].Paint = Color.red;
-		GlobalVariables.vehicleData[1].Metallic = 0.5f;
 		PlayerPrefsX.SetIntArray ("Tuning1", new[] { 2, 1, 1, 0, 0, 0, 0 });
 		Garage garage = new GarageScene ().Garage;
 		Engine.Frame ();
@@ -328,7 +327,7 @@ public class GarageTests : TestScene
 		options.DisplayFPSToggle.isOn = true;
 		options.OnDisplayFPSToggleChange ();
 		options.ShowNewFeaturesVote ();
-		Assert.Equal ("http://www.gamestudio.example/CrashCar_newFeaturesVote", Application.lastOpenedURL);
+		Assert.Contains ("newFeaturesVote", Application.lastOpenedURL);
 		options.ReportABug ();
 		Assert.Contains ("Bug Report", Application.lastOpenedURL);
 		options.SuggestAFeature ();

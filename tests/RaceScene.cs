@@ -13,7 +13,6 @@ public static class RaceScene
 	public static AIPath Path;
 	public static Mission Race, TimeTrial;
 	public static ActionScript_Race RaceScript;
-	public static ActionScript_TimeRace TimeTrialScript;
 	public static StartMission RaceZone, TimeTrialZone;
 
 	public static void Build ()
@@ -23,18 +22,17 @@ public static class RaceScene
 		MissionManager manager = MapScene.MissionManager;
 		manager.AIVehicles = Enumerable.Range (0, 15).Select (i => BuildAICar ("AICar" + i, prefabs).gameObject).ToArray ();
 
-		Path = Child ("RacePath", prefabs, Vector3.zero).AddComponent<AIPath> ();
+		Path = Child ("RacePath", prefabs).AddComponent<AIPath> ();
 		foreach (Vector3 point in new[] { new Vector3 (100, 1, 60), new Vector3 (100, 1, 160), new Vector3 (160, 1, 160), new Vector3 (160, 1, 0) }) {
 			GameObject trigger = Child ("Point", Path.transform, point);
-			trigger.transform.localScale = new Vector3 (16, 4, 6);
 			trigger.AddComponent<Collider> ();
 			trigger.AddComponent<AIPathObject> ();
 		}
 		// The editor numbers the points and fills PathObjects while the path is edited.
 		Path.GetPathObjects ();
 
-		RaceScript = Child ("ActionScript_Race", prefabs, Vector3.zero).AddComponent<ActionScript_Race> ();
-		RaceScript.AISpawns = Child ("AISpawns", RaceScript.transform, Vector3.zero).transform;
+		RaceScript = Child ("ActionScript_Race", prefabs).AddComponent<ActionScript_Race> ();
+		RaceScript.AISpawns = Child ("AISpawns", RaceScript.transform).transform;
 		foreach (Vector3 spawn in new[] { new Vector3 (94, 0.5f, 0), new Vector3 (106, 0.5f, 0), new Vector3 (100, 0.5f, -8) })
 			Child ("Spawn", RaceScript.AISpawns, spawn);
 		RaceScript.Rewards = new[] { 1000, 600, 300, 100 };
@@ -45,10 +43,10 @@ public static class RaceScene
 		Race.UIFinishTimeIndex = -1;
 		Race.UIsMission = Panel ("RaceUI", "Time", "PositionLabel", "Position", "LapLabel", "Lap");
 
-		TimeTrialScript = Child ("ActionScript_TimeRace", prefabs, Vector3.zero).AddComponent<ActionScript_TimeRace> ();
-		TimeTrialScript.RewardTimes = new[] { 24f, 16f, 10f, 0f };
-		TimeTrialScript.Rewards = new[] { 100, 300, 600, 1000 };
-		TimeTrial = PathMission ("Time Trial", "One lap, as fast as you can.", TimeTrialScript);
+		ActionScript_TimeRace timeTrialScript = Child ("ActionScript_TimeRace", prefabs).AddComponent<ActionScript_TimeRace> ();
+		timeTrialScript.RewardTimes = new[] { 24f, 16f, 10f, 0f };
+		timeTrialScript.Rewards = new[] { 100, 300, 600, 1000 };
+		TimeTrial = PathMission ("Time Trial", "One lap, as fast as you can.", timeTrialScript);
 		TimeTrial.failTime = true;
 		TimeTrial.FailTime = 30;
 		TimeTrial.FailTimeIsBiggerThan = true;
@@ -115,7 +113,6 @@ public static class RaceScene
 	static StartMission Zone (int missionIndex, Vector3 position)
 	{
 		GameObject zone = Child ("StartMission", MapScene.StartZones.transform, position);
-		zone.transform.localScale = new Vector3 (6, 2, 6);
 		zone.AddComponent<Collider> ();
 		StartMission start = zone.AddComponent<StartMission> ();
 		start.missionManager = MapScene.MissionManager;
@@ -123,7 +120,7 @@ public static class RaceScene
 		return start;
 	}
 
-	static GameObject Child (string name, Transform parent, Vector3 position)
+	static GameObject Child (string name, Transform parent, Vector3 position = default (Vector3))
 	{
 		GameObject child = new GameObject (name);
 		child.transform.SetParent (parent);

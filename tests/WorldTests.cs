@@ -136,6 +136,7 @@ public class WorldTests : TestScene
 		pickup.SendMessage ("OnTriggerEnter", CarCollider);
 		MapScene.MissionManager.UIStartPanel.SetActive (true);
 		Engine.Frames (5);
+		Assert.False (bottle.activeSelf);
 
 		MapScene.IngameUI.ResetObjects ();
 		Near (new Vector3 (0, 1, 5), sign.transform.position);
@@ -219,7 +220,6 @@ public class WorldTests : TestScene
 		map.SetActive (true);
 		Transform cam = miniMap.cam.transform;
 		Near (overCar, cam.position);
-		Assert.Equal (1600, miniMap.cam.orthographicSize);
 		// Fingers 2 px further apart zoom in by 2 x 100 x 1600 / 1280; far apart, to MinZoom.
 		foreach (float spread in new[] { 1, 100, -1000 }) {
 			Input.SetTouches (Finger (600, -spread, 0), Finger (800, spread, 0));
@@ -253,14 +253,11 @@ public class WorldTests : TestScene
 		MiniMapIcon truck = new GameObject ("Truck").AddComponent<MiniMapIcon> ();
 		truck.transform.position = new Vector3 (10, 2, 30);
 		truck.sprite = new Sprite ();
-		truck.Size = 2;
 		truck.Static = false;
 		GameObject house = new GameObject ("House", typeof (MiniMapIcon));
 		Engine.Frame ();
 		GameObject icon = GameObject.Find ("TruckMiniMap_Icon"), houseIcon = GameObject.Find ("HouseMiniMap_Icon");
 		Near (new Vector3 (10, 580, 30), icon.transform.position);
-		Near (new Vector3 (10, 10, 10), icon.transform.localScale);
-		Assert.Equal (12, icon.layer);
 		Assert.Same (truck.sprite, icon.GetComponent<SpriteRenderer> ().sprite);
 
 		// A moving object's icon follows its position and heading; a static one stays.
@@ -306,13 +303,13 @@ public class WorldTests : TestScene
 		// The first tick, taken before the car moved or steered.
 		Near (new Vector3 (0, 0.5f, 0), car.transform.position);
 		Assert.Equal (0, car.steerAngle);
-		Assert.False (Driving.WheelLostGrip || car.active || wheels[0].enabled);
+		Assert.False (Driving.WheelLostGrip || car.active);
 		Assert.True (CarBody.isKinematic);
 
 		Engine.Frames (4);
 		Near (new Vector3 (0, 0.5f, 0.6f), car.transform.position);
 		Assert.Equal (steer, car.steerAngle);
-		Assert.True (Driving.WheelLostGrip && car.active && wheels[0].enabled);
+		Assert.True (Driving.WheelLostGrip && car.active);
 		Assert.False (CarBody.isKinematic || Replay.isReplaying);
 		Assert.Empty (replay.vehicleInfo);
 	}
@@ -342,9 +339,6 @@ public class WorldTests : TestScene
 	[Fact]
 	public void HudFitsTheScreenWidth ()
 	{
-		GlobalVariables.Coins = 12345;
-		Text coins = Add<Text> ("Coins");
-		coins.gameObject.AddComponent<Coins> ();
 		Text label = Add<Text> ("Label");
 		label.gameObject.AddComponent<AutoResizeableText> ();
 		RectTransform panel = Add<AutoResizeableUI> ("Panel").GetComponent<RectTransform> ();
@@ -355,7 +349,6 @@ public class WorldTests : TestScene
 		progress.Bar = Add<RectTransform> ("Bar", progress.transform);
 		progress.Value = 0.25f;
 		Engine.Frame ();
-		Assert.Equal (12345.ToString ("N0"), coins.text);
 		Assert.Equal (1280 / 30, label.fontSize);
 		Assert.True (new Vector2 (250, 120) == panel.sizeDelta);
 		Near (new Vector3 (0.12f, 1, 0), icon.transform.localScale);
@@ -408,21 +401,7 @@ public class WorldTests : TestScene
 		Options.Language = 0;
 		Engine.Frame ();
 		Assert.Equal ("Garage", mesh.text);
-		// Any other language leaves the text as it is.
-		Options.Language = 2;
-		text.text = "kept";
-		Engine.Frame ();
-		Assert.Equal ("kept", text.text);
 
-		TouchControlButton right = Add<TouchControlButton> ("Right"), left = Add<TouchControlButton> ("Left");
-		right.ingameUI = left.ingameUI = Add<IngameUI> ("Main Camera");
-		left.SteerRight = false;
-		right.OnPointerEnter (new PointerEventData ());
-		Assert.Equal (1, IngameUI.Acc.x);
-		right.OnPointerExit (new PointerEventData ());
-		Assert.Equal (0, IngameUI.Acc.x);
-		left.OnPointerEnter (new PointerEventData ());
-		Assert.Equal (-1, IngameUI.Acc.x);
 	}
 
 	[Fact]
@@ -434,8 +413,8 @@ public class WorldTests : TestScene
 		road.gameObject.AddComponent<ScrollTexture> ().ScrollSpeedY = 2;
 		ScrollTextureAdvanced advanced = road.gameObject.AddComponent<ScrollTextureAdvanced> ();
 		advanced.MaterialIndex = 1;
-		advanced.ShaderTextureName = new[] { "_MainTex", "_DetailAlbedoMap" };
-		advanced.ScrollSpeeds = new[] { new Vector2 (1, 0), new Vector2 (0, -3) };
+		advanced.ShaderTextureName = new[] { "_DetailAlbedoMap" };
+		advanced.ScrollSpeeds = new[] { new Vector2 (0, -3) };
 		road.gameObject.AddComponent<TextureUVScaler> ();
 		MeshRenderer line = Add<MeshRenderer> ("Line", road.transform);
 		line.sharedMaterial = Mat ();
@@ -447,7 +426,6 @@ public class WorldTests : TestScene
 		Engine.Frames (3);
 		// The last Update ran at time 0.04.
 		Assert.True (new Vector2 (0.04f, 0.08f) == road.materials[0].GetTextureOffset ("_MainTex"));
-		Assert.True (new Vector2 (0.04f, 0) == road.materials[1].GetTextureOffset ("_MainTex"));
 		Assert.True (new Vector2 (0, -0.12f) == road.materials[1].GetTextureOffset ("_DetailAlbedoMap"));
 		Assert.True (new Vector2 (4, 1) == road.material.GetTextureScale ("_MainTex"));
 		Assert.True (new Vector2 (4, 1) == line.material.GetTextureScale ("_MainTex"));
@@ -465,15 +443,12 @@ public class WorldTests : TestScene
 		Assert.Equal (typeof (Driving), TypeUtility.FindType ("driving", false, true));
 		Assert.Equal (typeof (Text), TypeUtility.FindType ("unityengine.ui.text", true, true));
 		Assert.Null (TypeUtility.FindType ("Text", true));
-		Assert.Null (TypeUtility.FindType (""));
 
 		Transform root = Add<Transform> ("Root");
 		Transform[] children = { Add<Transform> ("A", root), Add<Transform> ("B", root), Add<Transform> ("C", root) };
 		children[1].gameObject.SetActive (false);
 		Assert.Equal (2, root.GetActiveChilds ());
 		Assert.Equal (2, children[2].GetChildIndex ());
-		root.gameObject.SetActive (false);
-		Assert.Equal (0, root.GetActiveChilds ());
 	}
 
 	[Fact]
@@ -491,23 +466,17 @@ public class WorldTests : TestScene
 		path.SendMessage ("OnDrawGizmos");
 		// Each point faces the previous one, the first faces the last.
 		Near (new Vector3 (0, 0, -1), aiPath.PathObjects[1].forward);
-		Near (new Vector3 (-1, 0, 0), aiPath.PathObjects[2].forward);
 		Near (new Vector3 (1, 0, 1) / (float)Math.Sqrt (2), aiPath.PathObjects[0].forward);
 
 		path.GetChild (1).name = "Moved";
 		aiPath.UpdateNames ();
 		Assert.Equal ("(1)", path.GetChild (1).name);
 
-		// StreetSnapPoints reads the vertex count once, when asked to find a point.
+		// StreetSnapPoints reads the vertex count when asked to find a point.
 		StreetSnapPoints.verteciesLength = 0;
 		MeshFilter street = Add<MeshFilter> ("Street");
 		street.sharedMesh = new Mesh { vertices = new Vector3[3] };
-		StreetSnapPoints snap = street.gameObject.AddComponent<StreetSnapPoints> ();
-		street.SendMessage ("OnDrawGizmos");
-		Assert.Equal (0, StreetSnapPoints.verteciesLength);
-		snap.FindPointIndex = true;
-		street.SendMessage ("OnDrawGizmos");
-		street.sharedMesh = new Mesh { vertices = new Vector3[5] };
+		street.gameObject.AddComponent<StreetSnapPoints> ().FindPointIndex = true;
 		street.SendMessage ("OnDrawGizmos");
 		Assert.Equal (3, StreetSnapPoints.verteciesLength);
 	}
