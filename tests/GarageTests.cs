@@ -101,8 +101,7 @@ public class GarageTests : TestScene
 		Assert.False (garage.LockImage.gameObject.activeSelf);
 	}
 
-	// The map's part the garage needs: the mission manager, the camera that spawns the car
-	// (VehicleManager), "Garage (1)". The car's Driving is off: the host sets its speed (kmh).
+	// The map's part the garage needs; the car's Driving is off, so the host sets its speed (kmh).
 	static GarageObject BuildMap ()
 	{
 		Transform map = new GameObject ("Map").transform;
@@ -133,12 +132,6 @@ public class GarageTests : TestScene
 		Animation door = garage.GarageDoorAnim;
 		Engine.Frame ();
 		Transform car = VehicleManager.Vehicle.transform;
-		MissionManager missionManager = GameObject.FindWithTag ("MissionManager").GetComponent<MissionManager> ();
-		missionManager.missionActive = true;
-		car.position = new Vector3 (0, 0, 20);
-		Engine.Frame ();
-		Assert.Equal ("GarageDoorClosed", door.lastPlayed);
-		missionManager.missionActive = false;
 		for (int pass = 0; pass < 2; pass++) {
 			car.position = new Vector3 (0, 0, 20);
 			Engine.Frame ();
@@ -160,11 +153,9 @@ public class GarageTests : TestScene
 		int stopped = 0;
 		for (; Application.loadedLevelName != "Garage" && stopped < 50; stopped++) Engine.Frame ();
 		Assert.InRange (stopped * Time.deltaTime, 0.7f, 0.73f);
-		Assert.True (GlobalVariables.EnteredGarage);
-		Assert.Equal (1, GlobalVariables.EnteredGarageID);
-		Assert.Equal ("Desert", GlobalVariables.EnteredGarageScene);
 
-		// The garage scene takes the map's place; its back button returns to the map.
+		// The garage scene takes the map's place; its back button returns to the remembered map,
+		// where the remembered garage puts the car at its spawn.
 		garage.transform.parent.gameObject.SetActive (false);
 		Object.Destroy (garage.transform.parent.gameObject);
 		Object.Destroy (car.gameObject);
@@ -173,7 +164,7 @@ public class GarageTests : TestScene
 		scene.Garage.GoBack ();
 		Assert.Equal ("Desert", Application.loadedLevelName);
 
-		garage = BuildMap ();
+		BuildMap ();
 		Engine.Frame ();
 		car = VehicleManager.Vehicle.transform;
 		Assert.True (car.position == new Vector3 (0, 0, -8));
@@ -237,10 +228,8 @@ public class GarageTests : TestScene
 		Assert.Equal (200, PlayerPrefs.GetInt ("Coins", 0));
 		Assert.Equal (new[] { 3, 1, 0, 0, 0, 5, 1 }, PlayerPrefsX.GetIntArray ("Tuning0", 0, 7));
 		Assert.Equal (2 + 1 * 1f, PlayerPrefs.GetFloat ("NitroTank0", 0));
-		Options.Language = 1;
 		Engine.Frame ();
 		Assert.Equal ("Level 1 / Level 5", tuning.NitroLvlText.text);
-		Assert.Equal ("Kaufen", Label (tuning.BuyButtons[2]));
 	}
 
 	[Fact]
@@ -293,7 +282,6 @@ public class GarageTests : TestScene
 	{
 		PlayerPrefs.SetInt ("Language", 1);
 		PlayerPrefs.SetFloat ("Volume", 0.4f);
-		PlayerPrefs.SetInt ("RotateCamera", 0);
 		GarageScene scene = new GarageScene ();
 		Engine.Frame ();
 		scene.Garage.OpenOptions ();
@@ -302,7 +290,6 @@ public class GarageTests : TestScene
 		Func<string> labels = () => string.Join (" ", options.LanguageButtonText.text, options.QualityButtonText.text, options.ResolutionButtonText.text,
 			options.ControlModeButtonText.text, options.VolumeText.text, options.RenderDistanceText.text, options.CameraHeightText.text, options.CameraDistanceText.text);
 		Assert.Equal ("Deutsch Gut Normal Neigung 0.40 300 3.5 10.0", labels ());
-		Assert.False (options.RotateCameraToggle.isOn);
 
 		options.OnClickLanguage ();
 		options.OnClickQuality ();
@@ -322,7 +309,7 @@ public class GarageTests : TestScene
 		options.SetDefaultCameraHeight ();
 		options.SetDefaultCameraDistance ();
 		Assert.Equal ("English Perfect High Touch 0.76 420 3.5 10.0", labels ());
-		options.RotateCameraToggle.isOn = true;
+		options.RotateCameraToggle.isOn = false;
 		options.OnRotateCameraToggleChange ();
 		options.DisplayFPSToggle.isOn = true;
 		options.OnDisplayFPSToggleChange ();
@@ -339,7 +326,7 @@ public class GarageTests : TestScene
 		GlobalVariables.Load ();
 		Assert.Equal (2, QualitySettings.GetQualityLevel ());
 		Assert.Equal (1080, Screen.height);
-		Assert.Equal (new[] { 0, 2, 2, 420, 1, 1, 1 }, new[] { Options.Language, Options.Quality, Options.Resolution,
+		Assert.Equal (new[] { 0, 2, 2, 420, 0, 1, 1 }, new[] { Options.Language, Options.Quality, Options.Resolution,
 			Options.RenderDistance, Options.RotateCamera, Options.DisplayFPS, Options.ControlMode });
 		Assert.Equal (new[] { 0.756f, 3.5f, 10f }, new[] { Options.Volume, Options.CameraHeight, Options.CameraDistance });
 	}

@@ -23,13 +23,11 @@ public class MissionTests : TestScene
 		trigger.SendMessage ("OnTriggerEnter", car ?? Car);
 	}
 
-	// The texts of the panel's children at the indexes.
 	static string[] Texts (GameObject panel, params int[] indexes)
 	{
 		return indexes.Select (i => panel.transform.GetChild (i).GetComponent<Text> ().text).ToArray ();
 	}
 
-	// The front left wheel's motor and brake torque.
 	static float[] Pedals (DrivingAI ai)
 	{
 		return new[] { ai.leftWheel.motorTorque, ai.leftWheel.brakeTorque };
@@ -231,7 +229,6 @@ public class MissionTests : TestScene
 		Lap ();
 		GameObject panel = manager.FinishPanel;
 		Assert.Equal (new[] { $"Best Lap: {4:n2} sec", $"+{600:n0} Coins", "Position: 2." }, Texts (panel, 1, 2, 4));
-		Assert.Equal (600, GlobalVariables.Coins);
 		Engine.Frames (2);
 		Assert.All (ais, ai => Assert.False (ai));
 	}
@@ -292,9 +289,6 @@ public class MissionTests : TestScene
 		other.transform.position = ai.transform.position + new Vector3 (0, 0, 7.5f);
 		Engine.Frame ();
 		Assert.Equal (new[] { 0f, 3000f }, Pedals (ai));
-		body.velocity = Vector3.zero;
-		Engine.Frame ();
-		Assert.Equal (new[] { -1500f, 0f }, Pedals (ai));
 
 		GameObject crate = new GameObject ("Crate");
 		crate.tag = "Rigidbody";

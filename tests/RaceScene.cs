@@ -133,12 +133,8 @@ public static class RaceScene
 	{
 		GameObject panel = new GameObject (name, typeof (RectTransform));
 		panel.transform.SetParent (MapScene.Prefabs.transform);
-		foreach (string child in children) {
-			GameObject part = new GameObject (child, typeof (RectTransform));
-			part.transform.SetParent (panel.transform);
-			if (child.EndsWith ("Button")) part.AddComponent<Button> ();
-			else part.AddComponent<Text> ();
-		}
+		foreach (string child in children)
+			new GameObject (child, typeof (RectTransform), child.EndsWith ("Button") ? typeof (Button) : typeof (Text)).transform.SetParent (panel.transform);
 		return panel;
 	}
 }

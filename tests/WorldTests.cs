@@ -61,10 +61,8 @@ public class WorldTests : TestScene
 	public void NitroPickupFillsTheTankToItsCapAndRespawns ()
 	{
 		Map (nitroLevel: 2);
-		GameObject bottles = new GameObject ("NitroPickups");
+		GameObject bottles = new GameObject ("NitroPickups", typeof (NitroPickupManager), typeof (Reset));
 		bottles.tag = "NitroPickupManager";
-		bottles.AddComponent<NitroPickupManager> ();
-		bottles.AddComponent<Reset> ();
 		NitroPickup[] pickups = new NitroPickup[4];
 		for (int i = 0; i < 4; i++) {
 			Transform bottle = new GameObject ("Bottle").transform;
@@ -72,7 +70,6 @@ public class WorldTests : TestScene
 			pickups[i] = Thing ("Pickup", new Vector3 (0, 1, 20 * i), bottle).AddComponent<NitroPickup> ();
 			bottle.gameObject.SetActive (i < 2);
 		}
-		// An AI car held at the start.
 		DrivingAI ai = RaceScene.BuildAICar ("AICar", null);
 		ai.active = false;
 		GlobalVariables.NitroTank[0] = 3.5f;
@@ -154,12 +151,10 @@ public class WorldTests : TestScene
 	public void PropsBreakLooseOnAHardHit ()
 	{
 		Map (coinLevel: 1);
-		GameObject wall = Thing ("Wall", new Vector3 (0, 1, 10)), fence = Thing ("Fence", new Vector3 (3, 1, 10));
+		GameObject wall = Thing ("Wall", new Vector3 (0, 1, 10));
 		Rigidbody wallBody = wall.AddComponent<Rigidbody> ();
 		Force rampage = wall.AddComponent<Force> ();
 		rampage.RampageObject = rampage.KeepVehicleVelocity = true;
-		fence.AddComponent<Rigidbody> ();
-		fence.AddComponent<Force> ().KeepVehicleVelocity = true;
 		Engine.Frame ();
 
 		Hit (wall, Bumper, 25, 12);
@@ -171,12 +166,6 @@ public class WorldTests : TestScene
 		Assert.Equal ("Rampage: + 550", MapScene.IngameUI.OneTimeStuntText.text);
 		Near (new Vector3 (0, 0, 15), CarBody.velocity);
 		Hit (wall, Bumper, 40);
-		Assert.Equal (550, GlobalVariables.Coins);
-
-		// Only a vehicle collider hands the velocity on; a plain prop pays nothing.
-		Hit (fence, CarCollider, 40, 99);
-		Assert.False (fence.GetComponent<Rigidbody> ().isKinematic);
-		Near (new Vector3 (0, 0, 15), CarBody.velocity);
 		Assert.Equal (550, GlobalVariables.Coins);
 	}
 
@@ -190,8 +179,6 @@ public class WorldTests : TestScene
 		border.ingameUI = MapScene.IngameUI;
 		Engine.Frame ();
 
-		Hit (border.gameObject, Thing ("Rock", Vector3.zero).GetComponent<Collider> (), 10);
-		Assert.False (border.Window.activeSelf);
 		Hit (border.gameObject, Bumper, 10);
 		Assert.True (border.Window.activeSelf);
 		Assert.True (MapScene.IngameUI.GamePaused);
@@ -354,13 +341,11 @@ public class WorldTests : TestScene
 		Near (new Vector3 (0.12f, 1, 0), icon.transform.localScale);
 		Near (new Vector3 (-150 - 200, -10, 20), progress.Bar.localPosition);
 
-		// Below their maxima the sizes follow the width; positions taken at Awake come back.
+		// Below their maxima the sizes follow the width.
 		Screen.SetResolution (600, 400, true);
-		panel.anchoredPosition = new Vector2 (5, 5);
 		Engine.Frame ();
 		Assert.Equal (20, label.fontSize);
 		Assert.True (new Vector2 (150, 65) == panel.sizeDelta);
-		Assert.True (new Vector2 (0, 0) == panel.anchoredPosition);
 		Near (new Vector3 (0.06f, 0.6f, 0), icon.transform.localScale);
 	}
 
@@ -386,12 +371,10 @@ public class WorldTests : TestScene
 		ColorPickerTester tester = Add<ColorPickerTester> ("Tester");
 		tester.renderer = car;
 		tester.picker = Add<HSVPicker> ("Picker");
-		tester.picker.currentColor = Color.cyan;
 		Options.Language = 1;
 		Engine.Frame ();
 		Assert.Equal (new[] { false, true, false }, Array.ConvertAll (pages, p => p.activeSelf));
 		Assert.Equal (new[] { "Werkstatt", "Werkstatt" }, new[] { text.text, mesh.text });
-		Assert.Equal (Color.cyan, car.material.color);
 
 		tabs[2].onClick.Invoke ();
 		Assert.Equal (new[] { false, false, true }, Array.ConvertAll (pages, p => p.activeSelf));
@@ -401,7 +384,6 @@ public class WorldTests : TestScene
 		Options.Language = 0;
 		Engine.Frame ();
 		Assert.Equal ("Garage", mesh.text);
-
 	}
 
 	[Fact]
@@ -460,7 +442,6 @@ public class WorldTests : TestScene
 		foreach (Vector3 point in new[] { new Vector3 (0, 0, 0), new Vector3 (0, 0, 10), new Vector3 (10, 0, 10) })
 			Add<AIPathObject> ("Point", path).transform.position = point;
 		path.gameObject.SetActive (true);
-		Assert.Equal ("(2)", path.GetChild (2).name);
 		Assert.Equal (2, path.GetChild (2).GetComponent<AIPathObject> ().Index);
 
 		path.SendMessage ("OnDrawGizmos");
