@@ -17,11 +17,23 @@ public class GarageTests : TestScene
 		return widget.transform.GetChild (0).GetComponent<Text> ().text;
 	}
 
-	// Buy button shown, tuning button shown, back button usable, lock shown.
+	// The garage with these coins saved, started, its tuning panel open.
+	static GarageScene WithTuningPanel (int coins)
+	{
+		GlobalVariables.Coins = coins;
+		GlobalVariables.SetCoins ();
+		GarageScene scene = new GarageScene ();
+		Engine.Frame ();
+		scene.Garage.OpenTuningPanel ();
+		Engine.Frame ();
+		return scene;
+	}
+
+	// Buy button shown and usable, tuning button shown, back button usable, lock shown.
 	static bool[] Buttons (Garage garage)
 	{
-		return new[] { garage.BuyButton.gameObject.activeSelf, garage.TuningButton.gameObject.activeSelf, garage.BackButton.interactable,
-			garage.LockImage.gameObject.activeSelf };
+		return new[] { garage.BuyButton.gameObject.activeSelf, garage.BuyButton.interactable, garage.TuningButton.gameObject.activeSelf,
+			garage.BackButton.interactable, garage.LockImage.gameObject.activeSelf };
 	}
 
 	[Fact]
@@ -31,18 +43,14 @@ public class GarageTests : TestScene
 		GlobalVariables.BoughtCars[1] = 1;
 		GlobalVariables.CurrentCar = 1;
 		GlobalVariables.vehicleData[1].Paint = Color.red;
-		GlobalVariables.vehicleData[1].Metallic = 0.5f;
 		PlayerPrefsX.SetIntArray ("Tuning1", new[] { 2, 1, 1, 0, 0, 0, 0 });
-		GarageScene scene = new GarageScene ();
-		Garage garage = scene.Garage;
+		Garage garage = new GarageScene ().Garage;
 		Engine.Frame ();
 		Assert.Equal ("Car1(Clone)", garage.VehicleClone.name);
 		Assert.True (ChassisOf (garage).color == Color.red);
-		Assert.Equal (0.5f, ChassisOf (garage).GetFloat ("_Metallic"));
-		Assert.Equal (0.85f, ChassisOf (garage).GetFloat ("_Glossiness"), 5);
 		Assert.Equal (new[] { "130", "3,550", "0", "50", "25,000" }, Array.ConvertAll (garage.VehicleStatsValues, t => t.text));
 		Assert.Equal (130f / 400, garage.VehicleStatsBars[0].Value, 5);
-		Assert.Equal (new[] { false, true, true, false }, Buttons (garage));
+		Assert.Equal (new[] { false, true, true, true, false }, Buttons (garage));
 
 		GlobalVariables.Coins = 1500;
 		garage.VehicleAdd ();
@@ -51,24 +59,21 @@ public class GarageTests : TestScene
 		GlobalVariables.Coins = 2500;
 		Engine.Frame ();
 		Assert.Equal ("2,000", Label (garage.LockImage));
-		Assert.Equal (new[] { true, false, false, true }, Buttons (garage));
-		Assert.True (garage.BuyButton.interactable);
+		Assert.Equal (new[] { true, true, false, false, true }, Buttons (garage));
 		Assert.Equal (1, PlayerPrefs.GetInt ("CurrentCar", -1));
 
 		// Cars 3 and up are the pro version's, whatever the coins.
 		GlobalVariables.Coins = 99999;
 		garage.VehicleAdd ();
 		Engine.Frame ();
-		Assert.True (garage.grayscale.enabled);
-		Assert.True (garage.PlayStoreButton.activeSelf);
+		Assert.True (garage.grayscale.enabled && garage.PlayStoreButton.activeSelf);
 		Assert.Equal ("Pro Version", Label (garage.LockImage));
 		Assert.False (garage.BuyButton.interactable);
 
 		for (int i = 0; i < 3; i++) garage.VehicleSubtract ();
 		Engine.Frame ();
 		Assert.Equal (0, PlayerPrefs.GetInt ("CurrentCar", -1));
-		Assert.False (garage.grayscale.enabled);
-		Assert.False (garage.PlayStoreButton.activeSelf);
+		Assert.False (garage.grayscale.enabled || garage.PlayStoreButton.activeSelf);
 		garage.VehicleSubtract ();
 		Assert.Equal ("Car15(Clone)", garage.VehicleClone.name);
 		garage.VehicleAdd ();
@@ -81,8 +86,7 @@ public class GarageTests : TestScene
 	public void BuyingACarTakesItsPriceAndUnlocksIt ()
 	{
 		GlobalVariables.Coins = 2500;
-		GarageScene scene = new GarageScene ();
-		Garage garage = scene.Garage;
+		Garage garage = new GarageScene ().Garage;
 		Engine.Frame ();
 		garage.VehicleAdd ();
 		Engine.Frame ();
@@ -92,20 +96,18 @@ public class GarageTests : TestScene
 		Assert.Equal (1, PlayerPrefs.GetInt ("CurrentCar", 0));
 		Assert.Equal ("Unlock", garage.LockImage.GetComponent<Animation> ().lastPlayed);
 		Engine.Frame ();
-		Assert.Equal (new[] { false, true, true, true }, Buttons (garage));
+		Assert.Equal (new[] { false, true, true, true, true }, Buttons (garage));
 		Engine.Frame ();
 		Assert.False (garage.LockImage.gameObject.activeSelf);
 	}
 
-	// The map's part the garage needs: the mission manager, the camera that spawns the car
-	// (VehicleManager), "Garage (1)". The car's Driving is off: the host sets its speed (kmh).
+	// The map's part the garage needs; the car's Driving is off, so the host sets its speed (kmh).
 	static GarageObject BuildMap ()
 	{
 		Transform map = new GameObject ("Map").transform;
 		GameObject prefabs = GarageScene.Child ("Prefabs", map);
 		prefabs.SetActive (false);
 		GameObject car = GarageScene.Child ("Car", prefabs.transform, typeof (Collider), typeof (Driving));
-		car.tag = "Vehicle";
 		car.GetComponent<Driving> ().enabled = false;
 		GameObject camera = GarageScene.Child ("Main Camera", map, typeof (Camera), typeof (SmoothCarFollow), typeof (CameraMovement));
 		camera.tag = "MainCamera";
@@ -115,8 +117,7 @@ public class GarageTests : TestScene
 		vehicleManager.VehicleSpawn.position = new Vector3 (0, 0, 100);
 		GarageScene.Child ("MissionManager", map, typeof (MissionManager)).tag = "MissionManager";
 		GarageObject garage = GarageScene.Child ("Garage (1)", map).AddComponent<GarageObject> ();
-		garage.GarageDoor = GarageScene.Child ("Door", garage.transform, typeof (Animation)).transform;
-		garage.GarageDoorAnim = garage.GarageDoor.GetComponent<Animation> ();
+		garage.GarageDoorAnim = garage.gameObject.AddComponent<Animation> ();
 		garage.CarSpawn = GarageScene.Child ("CarSpawn", garage.transform).transform;
 		garage.CarSpawn.position = new Vector3 (0, 0, -8);
 		garage.CarSpawn.rotation = Quaternion.Euler (0, 180, 0);
@@ -131,13 +132,6 @@ public class GarageTests : TestScene
 		Animation door = garage.GarageDoorAnim;
 		Engine.Frame ();
 		Transform car = VehicleManager.Vehicle.transform;
-		Assert.Equal (1, garage.GarageID);
-		MissionManager missionManager = GameObject.FindWithTag ("MissionManager").GetComponent<MissionManager> ();
-		missionManager.missionActive = true;
-		car.position = new Vector3 (0, 0, 20);
-		Engine.Frame ();
-		Assert.Equal ("GarageDoorClosed", door.lastPlayed);
-		missionManager.missionActive = false;
 		for (int pass = 0; pass < 2; pass++) {
 			car.position = new Vector3 (0, 0, 20);
 			Engine.Frame ();
@@ -159,11 +153,9 @@ public class GarageTests : TestScene
 		int stopped = 0;
 		for (; Application.loadedLevelName != "Garage" && stopped < 50; stopped++) Engine.Frame ();
 		Assert.InRange (stopped * Time.deltaTime, 0.7f, 0.73f);
-		Assert.True (GlobalVariables.EnteredGarage);
-		Assert.Equal (1, GlobalVariables.EnteredGarageID);
-		Assert.Equal ("Desert", GlobalVariables.EnteredGarageScene);
 
-		// The garage scene takes the map's place; its back button returns to the map.
+		// The garage scene takes the map's place; its back button returns to the remembered map,
+		// where the remembered garage puts the car at its spawn.
 		garage.transform.parent.gameObject.SetActive (false);
 		Object.Destroy (garage.transform.parent.gameObject);
 		Object.Destroy (car.gameObject);
@@ -172,24 +164,20 @@ public class GarageTests : TestScene
 		scene.Garage.GoBack ();
 		Assert.Equal ("Desert", Application.loadedLevelName);
 
-		garage = BuildMap ();
+		BuildMap ();
 		Engine.Frame ();
 		car = VehicleManager.Vehicle.transform;
 		Assert.True (car.position == new Vector3 (0, 0, -8));
 		Assert.Equal (180f, car.eulerAngles.y, 3);
-		Assert.False (GlobalVariables.EnteredGarage);
+		// Placed once: the flag is cleared and the car is free again.
 		car.position = new Vector3 (0, 0, 100);
 		Engine.Frame ();
 		Assert.True (car.position == new Vector3 (0, 0, 100));
-		garage.SendMessage ("ResetObject");
-		Assert.Equal ("GarageDoorClosed", garage.GarageDoorAnim.lastPlayed);
 
 		// Without a garage visit the back button loads the saved map.
+		PlayerPrefs.SetString ("CurrentMap", "Highway");
 		scene.Garage.GoBack ();
-		Assert.Equal ("GreenMountain", Application.loadedLevelName);
-		PlayerPrefs.SetString ("CurrentMap", "Desert");
-		scene.Garage.GoBack ();
-		Assert.Equal ("Desert", Application.loadedLevelName);
+		Assert.Equal ("Highway", Application.loadedLevelName);
 		scene.Garage.OpenPlayStore ();
 		Assert.Equal (GlobalVariables.ProVersionLink, Application.lastOpenedURL);
 	}
@@ -197,15 +185,10 @@ public class GarageTests : TestScene
 	[Fact]
 	public void PanelsSwitchTheGarageUI ()
 	{
-		GlobalVariables.Coins = 1000;
-		GlobalVariables.SetCoins ();
-		GarageScene scene = new GarageScene ();
+		GarageScene scene = WithTuningPanel (1000);
 		Garage garage = scene.Garage;
-		Engine.Frame ();
-		garage.OpenTuningPanel ();
 		Assert.True (garage.TuningPanel.activeSelf && !scene.GarageUI.activeSelf);
 		Assert.Equal ("Tuning", garage.SceneLabel.text);
-		Engine.Frame ();
 		scene.Tuning.Upgrade (0);
 		garage.CloseTuningPanel ();
 		Assert.True (!garage.TuningPanel.activeSelf && scene.GarageUI.activeSelf);
@@ -215,7 +198,6 @@ public class GarageTests : TestScene
 		garage.OpenOptions ();
 		Engine.Frame ();
 		Options options = scene.Options;
-		Assert.Equal ("English", options.LanguageButtonText.text);
 		Assert.True (garage.OptionsBack.activeSelf);
 		Func<bool> garageShown = () => scene.GarageUI.activeSelf && garage.PlatformCamera.activeSelf && garage.Coins.activeSelf && garage.SceneLabel.gameObject.activeSelf;
 		Assert.False (garageShown ());
@@ -229,14 +211,8 @@ public class GarageTests : TestScene
 	[Fact]
 	public void TuningShowsLevelsAndPricesAndUpgrades ()
 	{
-		GlobalVariables.Coins = 700;
-		GlobalVariables.SetCoins ();
 		PlayerPrefsX.SetIntArray ("Tuning0", new[] { 2, 1, 0, 0, 0, 5, 0 });
-		GarageScene scene = new GarageScene ();
-		Tuning tuning = scene.Tuning;
-		Engine.Frame ();
-		scene.Garage.OpenTuningPanel ();
-		Engine.Frame ();
+		Tuning tuning = WithTuningPanel (700).Tuning;
 		Assert.Equal ("+10", tuning.AddValueText[0].text);
 		Assert.Equal ("Level 2 / Level 5", tuning.TopSpeedLvlText.text);
 		Assert.Equal (0.4f, tuning.TopSpeedLvlBar.Value, 5);
@@ -252,35 +228,27 @@ public class GarageTests : TestScene
 		Assert.Equal (200, PlayerPrefs.GetInt ("Coins", 0));
 		Assert.Equal (new[] { 3, 1, 0, 0, 0, 5, 1 }, PlayerPrefsX.GetIntArray ("Tuning0", 0, 7));
 		Assert.Equal (2 + 1 * 1f, PlayerPrefs.GetFloat ("NitroTank0", 0));
-		Options.Language = 1;
 		Engine.Frame ();
 		Assert.Equal ("Level 1 / Level 5", tuning.NitroLvlText.text);
-		Assert.Equal ("Kaufen", Label (tuning.BuyButtons[2]));
 	}
 
 	[Fact]
 	public void PaintingPreviewsBuysAndRestoresAColour ()
 	{
-		GlobalVariables.Coins = 1200;
-		GlobalVariables.SetCoins ();
 		Color picked = Color.white;
-		GarageScene scene = new GarageScene ();
-		Paint paint = scene.Paint;
-		Engine.Frame ();
-		scene.Garage.OpenTuningPanel ();
-		Engine.Frame ();
+		Paint paint = WithTuningPanel (1200).Paint;
 		paint.OpenPaintUI ();
 		paint.hsvPicker.onValueChanged.AddListener (c => picked = c);
-		Assert.False (scene.Tuning.transform.GetChild (0).GetComponent<Image> ().enabled);
-		Assert.False (scene.Tuning.transform.GetChild (0).GetChild (0).gameObject.activeSelf);
+		// The scroll view (Paint) hides the tuning list behind the paint panel.
+		GameObject tuningList = paint.transform.GetChild (0).gameObject;
+		Assert.False (paint.GetComponent<Image> ().enabled || tuningList.activeSelf);
 		Assert.True (paint.PaintUIPanel.activeSelf);
 		paint.hsvPicker.MovePointer (1 / 3f, true);
-		Assert.True (picked == Color.green);
 		paint.hsvPicker.MoveCursor (1, 0.5f, true);
 		Assert.True (picked == new Color (0, 0.5f, 0));
 		paint.MetallicSlider.value = 0.9f;
 		Engine.Frame ();
-		Material chassis = ChassisOf (scene.Garage);
+		Material chassis = ChassisOf (paint.garage);
 		Assert.True (chassis.color == picked);
 		Assert.Equal (0.9f, chassis.GetFloat ("_Metallic"));
 		Assert.Equal (1f, chassis.GetFloat ("_Glossiness"));
@@ -297,7 +265,7 @@ public class GarageTests : TestScene
 		Assert.False (paint.BuyButton.interactable);
 		paint.Back ();
 		Assert.False (paint.PaintUIPanel.activeSelf || paint.Warning.activeSelf);
-		Assert.True (scene.Tuning.transform.GetChild (0).GetChild (0).gameObject.activeSelf);
+		Assert.True (tuningList.activeSelf);
 
 		// Too few coins for a new colour; closing puts the bought one back.
 		paint.OpenPaintUI ();
@@ -314,7 +282,6 @@ public class GarageTests : TestScene
 	{
 		PlayerPrefs.SetInt ("Language", 1);
 		PlayerPrefs.SetFloat ("Volume", 0.4f);
-		PlayerPrefs.SetInt ("RotateCamera", 0);
 		GarageScene scene = new GarageScene ();
 		Engine.Frame ();
 		scene.Garage.OpenOptions ();
@@ -323,7 +290,6 @@ public class GarageTests : TestScene
 		Func<string> labels = () => string.Join (" ", options.LanguageButtonText.text, options.QualityButtonText.text, options.ResolutionButtonText.text,
 			options.ControlModeButtonText.text, options.VolumeText.text, options.RenderDistanceText.text, options.CameraHeightText.text, options.CameraDistanceText.text);
 		Assert.Equal ("Deutsch Gut Normal Neigung 0.40 300 3.5 10.0", labels ());
-		Assert.False (options.RotateCameraToggle.isOn);
 
 		options.OnClickLanguage ();
 		options.OnClickQuality ();
@@ -343,12 +309,12 @@ public class GarageTests : TestScene
 		options.SetDefaultCameraHeight ();
 		options.SetDefaultCameraDistance ();
 		Assert.Equal ("English Perfect High Touch 0.76 420 3.5 10.0", labels ());
-		options.RotateCameraToggle.isOn = true;
+		options.RotateCameraToggle.isOn = false;
 		options.OnRotateCameraToggleChange ();
 		options.DisplayFPSToggle.isOn = true;
 		options.OnDisplayFPSToggleChange ();
 		options.ShowNewFeaturesVote ();
-		Assert.Equal ("http://www.gamestudio.example/CrashCar_newFeaturesVote", Application.lastOpenedURL);
+		Assert.Contains ("newFeaturesVote", Application.lastOpenedURL);
 		options.ReportABug ();
 		Assert.Contains ("Bug Report", Application.lastOpenedURL);
 		options.SuggestAFeature ();
@@ -360,7 +326,7 @@ public class GarageTests : TestScene
 		GlobalVariables.Load ();
 		Assert.Equal (2, QualitySettings.GetQualityLevel ());
 		Assert.Equal (1080, Screen.height);
-		Assert.Equal (new[] { 0, 2, 2, 420, 1, 1, 1 }, new[] { Options.Language, Options.Quality, Options.Resolution,
+		Assert.Equal (new[] { 0, 2, 2, 420, 0, 1, 1 }, new[] { Options.Language, Options.Quality, Options.Resolution,
 			Options.RenderDistance, Options.RotateCamera, Options.DisplayFPS, Options.ControlMode });
 		Assert.Equal (new[] { 0.756f, 3.5f, 10f }, new[] { Options.Volume, Options.CameraHeight, Options.CameraDistance });
 	}

@@ -13,7 +13,6 @@ public static class RaceScene
 	public static AIPath Path;
 	public static Mission Race, TimeTrial;
 	public static ActionScript_Race RaceScript;
-	public static ActionScript_TimeRace TimeTrialScript;
 	public static StartMission RaceZone, TimeTrialZone;
 
 	public static void Build ()
@@ -23,32 +22,31 @@ public static class RaceScene
 		MissionManager manager = MapScene.MissionManager;
 		manager.AIVehicles = Enumerable.Range (0, 15).Select (i => BuildAICar ("AICar" + i, prefabs).gameObject).ToArray ();
 
-		Path = Child ("RacePath", prefabs, Vector3.zero).AddComponent<AIPath> ();
+		Path = Child ("RacePath", prefabs).AddComponent<AIPath> ();
 		foreach (Vector3 point in new[] { new Vector3 (100, 1, 60), new Vector3 (100, 1, 160), new Vector3 (160, 1, 160), new Vector3 (160, 1, 0) }) {
 			GameObject trigger = Child ("Point", Path.transform, point);
-			trigger.transform.localScale = new Vector3 (16, 4, 6);
 			trigger.AddComponent<Collider> ();
 			trigger.AddComponent<AIPathObject> ();
 		}
 		// The editor numbers the points and fills PathObjects while the path is edited.
 		Path.GetPathObjects ();
 
-		RaceScript = Child ("ActionScript_Race", prefabs, Vector3.zero).AddComponent<ActionScript_Race> ();
-		RaceScript.AISpawns = Child ("AISpawns", RaceScript.transform, Vector3.zero).transform;
+		RaceScript = Child ("ActionScript_Race", prefabs).AddComponent<ActionScript_Race> ();
+		RaceScript.AISpawns = Child ("AISpawns", RaceScript.transform).transform;
 		foreach (Vector3 spawn in new[] { new Vector3 (94, 0.5f, 0), new Vector3 (106, 0.5f, 0), new Vector3 (100, 0.5f, -8) })
 			Child ("Spawn", RaceScript.AISpawns, spawn);
 		RaceScript.Rewards = new[] { 1000, 600, 300, 100 };
-		Race = PathMission ("Street Race", "Straßenrennen", "Beat the AI cars over two laps.", "Schlage die KI-Autos in zwei Runden.", RaceScript);
+		Race = PathMission ("Street Race", "Beat the AI cars over two laps.", RaceScript);
 		Race.Laps = 2;
 		Race.Difficulty = 2;
 		Race.UIFinishPanel = Panel ("RaceFinishPanel", "Title", "BestLap", "Coins", "OkButton", "Position");
 		Race.UIFinishTimeIndex = -1;
 		Race.UIsMission = Panel ("RaceUI", "Time", "PositionLabel", "Position", "LapLabel", "Lap");
 
-		TimeTrialScript = Child ("ActionScript_TimeRace", prefabs, Vector3.zero).AddComponent<ActionScript_TimeRace> ();
-		TimeTrialScript.RewardTimes = new[] { 24f, 16f, 10f, 0f };
-		TimeTrialScript.Rewards = new[] { 100, 300, 600, 1000 };
-		TimeTrial = PathMission ("Time Trial", "Zeitfahren", "One lap, as fast as you can.", "Eine Runde, so schnell du kannst.", TimeTrialScript);
+		ActionScript_TimeRace timeTrialScript = Child ("ActionScript_TimeRace", prefabs).AddComponent<ActionScript_TimeRace> ();
+		timeTrialScript.RewardTimes = new[] { 24f, 16f, 10f, 0f };
+		timeTrialScript.Rewards = new[] { 100, 300, 600, 1000 };
+		TimeTrial = PathMission ("Time Trial", "One lap, as fast as you can.", timeTrialScript);
 		TimeTrial.failTime = true;
 		TimeTrial.FailTime = 30;
 		TimeTrial.FailTimeIsBiggerThan = true;
@@ -94,13 +92,11 @@ public static class RaceScene
 	}
 
 	// Along the race path from the start line, 3 s countdown, time counting up.
-	static Mission PathMission (string name, string nameDE, string description, string descriptionDE, Component actionScript)
+	static Mission PathMission (string name, string description, Component actionScript)
 	{
 		Mission mission = new Mission ();
 		mission.MissionName = name;
-		mission.MissionNameDE = nameDE;
 		mission.MissionDiscription = description;
-		mission.MissionDiscriptionDE = descriptionDE;
 		mission.ActionScript = actionScript.gameObject;
 		mission.countdown = true;
 		mission.CountdownTime = 3;
@@ -117,7 +113,6 @@ public static class RaceScene
 	static StartMission Zone (int missionIndex, Vector3 position)
 	{
 		GameObject zone = Child ("StartMission", MapScene.StartZones.transform, position);
-		zone.transform.localScale = new Vector3 (6, 2, 6);
 		zone.AddComponent<Collider> ();
 		StartMission start = zone.AddComponent<StartMission> ();
 		start.missionManager = MapScene.MissionManager;
@@ -125,7 +120,7 @@ public static class RaceScene
 		return start;
 	}
 
-	static GameObject Child (string name, Transform parent, Vector3 position)
+	static GameObject Child (string name, Transform parent, Vector3 position = default (Vector3))
 	{
 		GameObject child = new GameObject (name);
 		child.transform.SetParent (parent);
@@ -138,12 +133,8 @@ public static class RaceScene
 	{
 		GameObject panel = new GameObject (name, typeof (RectTransform));
 		panel.transform.SetParent (MapScene.Prefabs.transform);
-		foreach (string child in children) {
-			GameObject part = new GameObject (child, typeof (RectTransform));
-			part.transform.SetParent (panel.transform);
-			if (child.EndsWith ("Button")) part.AddComponent<Button> ();
-			else part.AddComponent<Text> ();
-		}
+		foreach (string child in children)
+			new GameObject (child, typeof (RectTransform), child.EndsWith ("Button") ? typeof (Button) : typeof (Text)).transform.SetParent (panel.transform);
 		return panel;
 	}
 }

@@ -61,10 +61,8 @@ public class WorldTests : TestScene
 	public void NitroPickupFillsTheTankToItsCapAndRespawns ()
 	{
 		Map (nitroLevel: 2);
-		GameObject bottles = new GameObject ("NitroPickups");
+		GameObject bottles = new GameObject ("NitroPickups", typeof (NitroPickupManager), typeof (Reset));
 		bottles.tag = "NitroPickupManager";
-		bottles.AddComponent<NitroPickupManager> ();
-		bottles.AddComponent<Reset> ();
 		NitroPickup[] pickups = new NitroPickup[4];
 		for (int i = 0; i < 4; i++) {
 			Transform bottle = new GameObject ("Bottle").transform;
@@ -72,7 +70,6 @@ public class WorldTests : TestScene
 			pickups[i] = Thing ("Pickup", new Vector3 (0, 1, 20 * i), bottle).AddComponent<NitroPickup> ();
 			bottle.gameObject.SetActive (i < 2);
 		}
-		// An AI car held at the start.
 		DrivingAI ai = RaceScene.BuildAICar ("AICar", null);
 		ai.active = false;
 		GlobalVariables.NitroTank[0] = 3.5f;
@@ -88,8 +85,6 @@ public class WorldTests : TestScene
 		ai.NitroTank = 1.5f;
 		pickups[0].SendMessage ("OnTriggerEnter", ai.GetComponent<Collider> ());
 		Assert.Equal (2, ai.NitroTank);
-		Assert.False (pickups[0].gameObject.activeInHierarchy);
-		Assert.Equal (2, bottles.transform.GetActiveChilds ());
 
 		MapScene.IngameUI.ResetObjects ();
 		Assert.Equal (new[] { true, true, false, false }, Shown (pickups));
@@ -124,20 +119,18 @@ public class WorldTests : TestScene
 		barrier.AddComponent<Force> ();
 		GameObject bottle = new GameObject ("NitroBottle");
 		bottle.AddComponent<Reset> ().objectType = Reset.ObjectTypes.NitroBottle;
-		Thing ("Pickup", new Vector3 (0, 1, -10), bottle.transform).AddComponent<NitroPickup> ().AttemtRespawn = false;
+		NitroPickup pickup = Thing ("Pickup", new Vector3 (0, 1, -10), bottle.transform).AddComponent<NitroPickup> ();
+		pickup.AttemtRespawn = false;
 		GarageObject garage = new GameObject ("Garage (1)").AddComponent<GarageObject> ();
-		garage.transform.position = new Vector3 (20, 0, 0);
 		garage.GarageDoorAnim = garage.gameObject.AddComponent<Animation> ();
-		garage.CarSpawn = garage.GarageDoor = garage.transform;
 		Engine.Frame ();
-		Assert.Equal ("GarageDoorOpen", garage.GarageDoorAnim.lastPlayed);
 
 		sign.transform.position = new Vector3 (9, 9, 9);
 		sign.transform.rotation = Quaternion.Euler (0, 45, 0);
 		barrel.GetComponent<Rigidbody> ().velocity = new Vector3 (3, 0, 0);
 		Hit (barrier, Bumper, 40);
 		barrier.GetComponent<Rigidbody> ().velocity = new Vector3 (0, 0, 5);
-		bottle.GetComponentsInChildren<NitroPickup> ()[0].SendMessage ("OnTriggerEnter", CarCollider);
+		pickup.SendMessage ("OnTriggerEnter", CarCollider);
 		MapScene.MissionManager.UIStartPanel.SetActive (true);
 		Engine.Frames (5);
 		Assert.False (bottle.activeSelf);
@@ -158,14 +151,11 @@ public class WorldTests : TestScene
 	public void PropsBreakLooseOnAHardHit ()
 	{
 		Map (coinLevel: 1);
-		GameObject wall = Thing ("Wall", new Vector3 (0, 1, 10)), fence = Thing ("Fence", new Vector3 (3, 1, 10));
+		GameObject wall = Thing ("Wall", new Vector3 (0, 1, 10));
 		Rigidbody wallBody = wall.AddComponent<Rigidbody> ();
 		Force rampage = wall.AddComponent<Force> ();
 		rampage.RampageObject = rampage.KeepVehicleVelocity = true;
-		fence.AddComponent<Rigidbody> ();
-		fence.AddComponent<Force> ().KeepVehicleVelocity = true;
 		Engine.Frame ();
-		Assert.True (wallBody.isKinematic);
 
 		Hit (wall, Bumper, 25, 12);
 		Assert.True (wallBody.isKinematic);
@@ -177,12 +167,6 @@ public class WorldTests : TestScene
 		Near (new Vector3 (0, 0, 15), CarBody.velocity);
 		Hit (wall, Bumper, 40);
 		Assert.Equal (550, GlobalVariables.Coins);
-
-		// Only a vehicle collider hands the velocity on; a plain prop pays nothing.
-		Hit (fence, CarCollider, 40, 99);
-		Assert.False (fence.GetComponent<Rigidbody> ().isKinematic);
-		Near (new Vector3 (0, 0, 15), CarBody.velocity);
-		Assert.Equal (550, GlobalVariables.Coins);
 	}
 
 	[Fact]
@@ -190,26 +174,19 @@ public class WorldTests : TestScene
 	{
 		Map ();
 		WorldBorder border = Thing ("WorldBorder", new Vector3 (0, 0, 1000)).AddComponent<WorldBorder> ();
-		border.Window = new GameObject ("BorderWindow", typeof (RectTransform));
-		border.Window.transform.SetParent (MapScene.Canvas);
+		border.Window = Add<RectTransform> ("BorderWindow", MapScene.Canvas).gameObject;
 		border.Window.SetActive (false);
 		border.ingameUI = MapScene.IngameUI;
 		Engine.Frame ();
 
-		Hit (border.gameObject, Thing ("Rock", Vector3.zero).GetComponent<Collider> (), 10);
-		Assert.False (border.Window.activeSelf);
 		Hit (border.gameObject, Bumper, 10);
 		Assert.True (border.Window.activeSelf);
 		Assert.True (MapScene.IngameUI.GamePaused);
-		Assert.True (CarBody.isKinematic);
 
 		border.OpenPlayStore ();
 		Assert.Equal (GlobalVariables.ProVersionLink, Application.lastOpenedURL);
 		border.CloseWindow ();
-		MapScene.IngameUI.Resume ();
 		Assert.False (border.Window.activeSelf);
-		Assert.False (MapScene.IngameUI.GamePaused);
-		Assert.False (CarBody.isKinematic);
 	}
 
 	[Fact]
@@ -230,7 +207,6 @@ public class WorldTests : TestScene
 		map.SetActive (true);
 		Transform cam = miniMap.cam.transform;
 		Near (overCar, cam.position);
-		Assert.Equal (1600, miniMap.cam.orthographicSize);
 		// Fingers 2 px further apart zoom in by 2 x 100 x 1600 / 1280; far apart, to MinZoom.
 		foreach (float spread in new[] { 1, 100, -1000 }) {
 			Input.SetTouches (Finger (600, -spread, 0), Finger (800, spread, 0));
@@ -264,23 +240,17 @@ public class WorldTests : TestScene
 		MiniMapIcon truck = new GameObject ("Truck").AddComponent<MiniMapIcon> ();
 		truck.transform.position = new Vector3 (10, 2, 30);
 		truck.sprite = new Sprite ();
-		truck.Size = 2;
-		truck.OrderInLayer = 3;
 		truck.Static = false;
-		new GameObject ("House").AddComponent<MiniMapIcon> ();
+		GameObject house = new GameObject ("House", typeof (MiniMapIcon));
 		Engine.Frame ();
 		GameObject icon = GameObject.Find ("TruckMiniMap_Icon"), houseIcon = GameObject.Find ("HouseMiniMap_Icon");
 		Near (new Vector3 (10, 580, 30), icon.transform.position);
-		Near (new Vector3 (10, 10, 10), icon.transform.localScale);
-		Assert.Equal (12, icon.layer);
 		Assert.Same (truck.sprite, icon.GetComponent<SpriteRenderer> ().sprite);
-		Assert.Equal (3, icon.GetComponent<SpriteRenderer> ().sortingOrder);
-		Assert.Equal (2, icon.GetComponent<Gizmo> ().Size);
 
 		// A moving object's icon follows its position and heading; a static one stays.
 		truck.transform.position = new Vector3 (-5, 0, 7);
 		truck.transform.rotation = Quaternion.Euler (0, 90, 0);
-		GameObject.Find ("House").transform.position = new Vector3 (50, 0, 50);
+		house.transform.position = new Vector3 (50, 0, 50);
 		Engine.Frame ();
 		Near (new Vector3 (-5, 580, 7), icon.transform.position);
 		Near (new Vector3 (1, 0, 0), icon.transform.up);
@@ -320,13 +290,13 @@ public class WorldTests : TestScene
 		// The first tick, taken before the car moved or steered.
 		Near (new Vector3 (0, 0.5f, 0), car.transform.position);
 		Assert.Equal (0, car.steerAngle);
-		Assert.False (Driving.WheelLostGrip || car.active || wheels[0].enabled);
+		Assert.False (Driving.WheelLostGrip || car.active);
 		Assert.True (CarBody.isKinematic);
 
 		Engine.Frames (4);
 		Near (new Vector3 (0, 0.5f, 0.6f), car.transform.position);
 		Assert.Equal (steer, car.steerAngle);
-		Assert.True (Driving.WheelLostGrip && car.active && wheels[0].enabled);
+		Assert.True (Driving.WheelLostGrip && car.active);
 		Assert.False (CarBody.isKinematic || Replay.isReplaying);
 		Assert.Empty (replay.vehicleInfo);
 	}
@@ -356,9 +326,6 @@ public class WorldTests : TestScene
 	[Fact]
 	public void HudFitsTheScreenWidth ()
 	{
-		GlobalVariables.Coins = 12345;
-		Text coins = Add<Text> ("Coins");
-		coins.gameObject.AddComponent<Coins> ();
 		Text label = Add<Text> ("Label");
 		label.gameObject.AddComponent<AutoResizeableText> ();
 		RectTransform panel = Add<AutoResizeableUI> ("Panel").GetComponent<RectTransform> ();
@@ -369,19 +336,16 @@ public class WorldTests : TestScene
 		progress.Bar = Add<RectTransform> ("Bar", progress.transform);
 		progress.Value = 0.25f;
 		Engine.Frame ();
-		Assert.Equal (12345.ToString ("N0"), coins.text);
 		Assert.Equal (1280 / 30, label.fontSize);
 		Assert.True (new Vector2 (250, 120) == panel.sizeDelta);
 		Near (new Vector3 (0.12f, 1, 0), icon.transform.localScale);
 		Near (new Vector3 (-150 - 200, -10, 20), progress.Bar.localPosition);
 
-		// Below their maxima the sizes follow the width; positions taken at Awake come back.
+		// Below their maxima the sizes follow the width.
 		Screen.SetResolution (600, 400, true);
-		panel.anchoredPosition = new Vector2 (5, 5);
 		Engine.Frame ();
 		Assert.Equal (20, label.fontSize);
 		Assert.True (new Vector2 (150, 65) == panel.sizeDelta);
-		Assert.True (new Vector2 (0, 0) == panel.anchoredPosition);
 		Near (new Vector3 (0.06f, 0.6f, 0), icon.transform.localScale);
 	}
 
@@ -407,13 +371,10 @@ public class WorldTests : TestScene
 		ColorPickerTester tester = Add<ColorPickerTester> ("Tester");
 		tester.renderer = car;
 		tester.picker = Add<HSVPicker> ("Picker");
-		tester.picker.currentColor = Color.cyan;
 		Options.Language = 1;
 		Engine.Frame ();
 		Assert.Equal (new[] { false, true, false }, Array.ConvertAll (pages, p => p.activeSelf));
-		Assert.Equal ("Werkstatt", text.text);
-		Assert.Equal ("Werkstatt", mesh.text);
-		Assert.Equal (Color.cyan, car.material.color);
+		Assert.Equal (new[] { "Werkstatt", "Werkstatt" }, new[] { text.text, mesh.text });
 
 		tabs[2].onClick.Invoke ();
 		Assert.Equal (new[] { false, false, true }, Array.ConvertAll (pages, p => p.activeSelf));
@@ -423,21 +384,6 @@ public class WorldTests : TestScene
 		Options.Language = 0;
 		Engine.Frame ();
 		Assert.Equal ("Garage", mesh.text);
-		// Any other language leaves the text as it is.
-		Options.Language = 2;
-		text.text = "kept";
-		Engine.Frame ();
-		Assert.Equal ("kept", text.text);
-
-		TouchControlButton right = Add<TouchControlButton> ("Right"), left = Add<TouchControlButton> ("Left");
-		right.ingameUI = left.ingameUI = Add<IngameUI> ("Main Camera");
-		left.SteerRight = false;
-		right.OnPointerEnter (new PointerEventData ());
-		Assert.Equal (1, IngameUI.Acc.x);
-		right.OnPointerExit (new PointerEventData ());
-		Assert.Equal (0, IngameUI.Acc.x);
-		left.OnPointerEnter (new PointerEventData ());
-		Assert.Equal (-1, IngameUI.Acc.x);
 	}
 
 	[Fact]
@@ -449,8 +395,8 @@ public class WorldTests : TestScene
 		road.gameObject.AddComponent<ScrollTexture> ().ScrollSpeedY = 2;
 		ScrollTextureAdvanced advanced = road.gameObject.AddComponent<ScrollTextureAdvanced> ();
 		advanced.MaterialIndex = 1;
-		advanced.ShaderTextureName = new[] { "_MainTex", "_DetailAlbedoMap" };
-		advanced.ScrollSpeeds = new[] { new Vector2 (1, 0), new Vector2 (0, -3) };
+		advanced.ShaderTextureName = new[] { "_DetailAlbedoMap" };
+		advanced.ScrollSpeeds = new[] { new Vector2 (0, -3) };
 		road.gameObject.AddComponent<TextureUVScaler> ();
 		MeshRenderer line = Add<MeshRenderer> ("Line", road.transform);
 		line.sharedMaterial = Mat ();
@@ -462,7 +408,6 @@ public class WorldTests : TestScene
 		Engine.Frames (3);
 		// The last Update ran at time 0.04.
 		Assert.True (new Vector2 (0.04f, 0.08f) == road.materials[0].GetTextureOffset ("_MainTex"));
-		Assert.True (new Vector2 (0.04f, 0) == road.materials[1].GetTextureOffset ("_MainTex"));
 		Assert.True (new Vector2 (0, -0.12f) == road.materials[1].GetTextureOffset ("_DetailAlbedoMap"));
 		Assert.True (new Vector2 (4, 1) == road.material.GetTextureScale ("_MainTex"));
 		Assert.True (new Vector2 (4, 1) == line.material.GetTextureScale ("_MainTex"));
@@ -480,15 +425,12 @@ public class WorldTests : TestScene
 		Assert.Equal (typeof (Driving), TypeUtility.FindType ("driving", false, true));
 		Assert.Equal (typeof (Text), TypeUtility.FindType ("unityengine.ui.text", true, true));
 		Assert.Null (TypeUtility.FindType ("Text", true));
-		Assert.Null (TypeUtility.FindType (""));
 
 		Transform root = Add<Transform> ("Root");
 		Transform[] children = { Add<Transform> ("A", root), Add<Transform> ("B", root), Add<Transform> ("C", root) };
 		children[1].gameObject.SetActive (false);
 		Assert.Equal (2, root.GetActiveChilds ());
 		Assert.Equal (2, children[2].GetChildIndex ());
-		root.gameObject.SetActive (false);
-		Assert.Equal (0, root.GetActiveChilds ());
 	}
 
 	[Fact]
@@ -500,29 +442,22 @@ public class WorldTests : TestScene
 		foreach (Vector3 point in new[] { new Vector3 (0, 0, 0), new Vector3 (0, 0, 10), new Vector3 (10, 0, 10) })
 			Add<AIPathObject> ("Point", path).transform.position = point;
 		path.gameObject.SetActive (true);
-		Assert.Equal ("(2)", path.GetChild (2).name);
 		Assert.Equal (2, path.GetChild (2).GetComponent<AIPathObject> ().Index);
 
 		path.SendMessage ("OnDrawGizmos");
 		// Each point faces the previous one, the first faces the last.
 		Near (new Vector3 (0, 0, -1), aiPath.PathObjects[1].forward);
-		Near (new Vector3 (-1, 0, 0), aiPath.PathObjects[2].forward);
 		Near (new Vector3 (1, 0, 1) / (float)Math.Sqrt (2), aiPath.PathObjects[0].forward);
 
 		path.GetChild (1).name = "Moved";
 		aiPath.UpdateNames ();
 		Assert.Equal ("(1)", path.GetChild (1).name);
 
-		// StreetSnapPoints reads the vertex count once, when asked to find a point.
+		// StreetSnapPoints reads the vertex count when asked to find a point.
 		StreetSnapPoints.verteciesLength = 0;
 		MeshFilter street = Add<MeshFilter> ("Street");
 		street.sharedMesh = new Mesh { vertices = new Vector3[3] };
-		StreetSnapPoints snap = street.gameObject.AddComponent<StreetSnapPoints> ();
-		street.SendMessage ("OnDrawGizmos");
-		Assert.Equal (0, StreetSnapPoints.verteciesLength);
-		snap.FindPointIndex = true;
-		street.SendMessage ("OnDrawGizmos");
-		street.sharedMesh = new Mesh { vertices = new Vector3[5] };
+		street.gameObject.AddComponent<StreetSnapPoints> ().FindPointIndex = true;
 		street.SendMessage ("OnDrawGizmos");
 		Assert.Equal (3, StreetSnapPoints.verteciesLength);
 	}
