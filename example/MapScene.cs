@@ -238,7 +238,7 @@ public static class MapScene
 	}
 
 	// A prefab UI root with one child per name: a Button where the name ends in Button, else a Text.
-	static GameObject Panel (string name, params string[] children)
+	public static GameObject Panel (string name, params string[] children)
 	{
 		GameObject panel = UI (name, Prefabs.transform);
 		foreach (string child in children) {
@@ -258,7 +258,7 @@ public static class MapScene
 		return root;
 	}
 
-	static GameObject Child (string name, Transform parent, Vector3 position = default (Vector3), Vector3? scale = null)
+	public static GameObject Child (string name, Transform parent, Vector3 position = default (Vector3), Vector3? scale = null)
 	{
 		GameObject child = new GameObject (name);
 		child.transform.SetParent (parent);

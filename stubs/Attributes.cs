@@ -38,5 +38,5 @@ namespace UnityEngine
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, VelocityChange }
 }

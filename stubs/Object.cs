@@ -86,11 +86,10 @@ namespace UnityEngine
 			set
 			{
 				if (isEnabled == value) return;
-				bool wasLive = this is MonoBehaviour && owner != null && owner.activeInHierarchy && isEnabled;
 				isEnabled = value;
-				if (!(this is MonoBehaviour) || owner == null || !owner.activeInHierarchy) return;
-				if (value) Engine.Activate ((MonoBehaviour)this);
-				else if (wasLive) Engine.Call (this, "OnDisable");
+				if (!(this is MonoBehaviour mb) || owner == null || !owner.activeInHierarchy) return;
+				if (value) Engine.Activate (mb);
+				else Engine.Call (mb, "OnDisable");
 			}
 		}
 	}

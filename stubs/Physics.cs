@@ -96,18 +96,16 @@ namespace UnityEngine
 			set { if (value) velocity = angularVelocity = Vector3.zero; kinematic = value; }
 		}
 		public Vector3 centerOfMass { get; set; }
-		public float mass { get; set; } = 1;
+		const float mass = 1;
 
-		static Vector3 Change (Vector3 amount, ForceMode mode, float mass)
+		static Vector3 Change (Vector3 amount, ForceMode mode)
 		{
-			if (mode == ForceMode.VelocityChange) return amount;
-			if (mode == ForceMode.Impulse) return amount / mass;
-			return amount * Time.fixedDeltaTime / (mode == ForceMode.Force ? mass : 1);
+			return mode == ForceMode.VelocityChange ? amount : amount * Time.fixedDeltaTime / mass;
 		}
 
-		public void AddForce (Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change (force, mode, mass); }
+		public void AddForce (Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change (force, mode); }
 
-		public void AddTorque (Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change (torque, mode, mass); }
+		public void AddTorque (Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change (torque, mode); }
 	}
 
 	public class Collision

@@ -13,8 +13,6 @@ namespace ChartboostSDK
 		CBLocation (string name) { this.name = name; }
 
 		public string name { get; }
-
-		public override string ToString () { return name; }
 	}
 
 	// Stand-in for the Chartboost SDK's Chartboost: no ad is shown; the interstitials asked for are

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The map scene (MapScene) with the rest of its missions, as its scene file holds them: one AI car
@@ -22,28 +21,28 @@ public static class RaceScene
 		MissionManager manager = MapScene.MissionManager;
 		manager.AIVehicles = Enumerable.Range (0, 15).Select (i => BuildAICar ("AICar" + i, prefabs).gameObject).ToArray ();
 
-		Path = Child ("RacePath", prefabs).AddComponent<AIPath> ();
+		Path = MapScene.Child ("RacePath", prefabs).AddComponent<AIPath> ();
 		foreach (Vector3 point in new[] { new Vector3 (100, 1, 60), new Vector3 (100, 1, 160), new Vector3 (160, 1, 160), new Vector3 (160, 1, 0) }) {
-			GameObject trigger = Child ("Point", Path.transform, point);
+			GameObject trigger = MapScene.Child ("Point", Path.transform, point);
 			trigger.AddComponent<Collider> ();
 			trigger.AddComponent<AIPathObject> ();
 		}
 		// The editor numbers the points and fills PathObjects while the path is edited.
 		Path.GetPathObjects ();
 
-		RaceScript = Child ("ActionScript_Race", prefabs).AddComponent<ActionScript_Race> ();
-		RaceScript.AISpawns = Child ("AISpawns", RaceScript.transform).transform;
+		RaceScript = MapScene.Child ("ActionScript_Race", prefabs).AddComponent<ActionScript_Race> ();
+		RaceScript.AISpawns = MapScene.Child ("AISpawns", RaceScript.transform).transform;
 		foreach (Vector3 spawn in new[] { new Vector3 (94, 0.5f, 0), new Vector3 (106, 0.5f, 0), new Vector3 (100, 0.5f, -8) })
-			Child ("Spawn", RaceScript.AISpawns, spawn);
+			MapScene.Child ("Spawn", RaceScript.AISpawns, spawn);
 		RaceScript.Rewards = new[] { 1000, 600, 300, 100 };
 		Race = PathMission ("Street Race", "Beat the AI cars over two laps.", RaceScript);
 		Race.Laps = 2;
 		Race.Difficulty = 2;
-		Race.UIFinishPanel = Panel ("RaceFinishPanel", "Title", "BestLap", "Coins", "OkButton", "Position");
+		Race.UIFinishPanel = MapScene.Panel ("RaceFinishPanel", "Title", "BestLap", "Coins", "OkButton", "Position");
 		Race.UIFinishTimeIndex = -1;
-		Race.UIsMission = Panel ("RaceUI", "Time", "PositionLabel", "Position", "LapLabel", "Lap");
+		Race.UIsMission = MapScene.Panel ("RaceUI", "Time", "PositionLabel", "Position", "LapLabel", "Lap");
 
-		ActionScript_TimeRace timeTrialScript = Child ("ActionScript_TimeRace", prefabs).AddComponent<ActionScript_TimeRace> ();
+		ActionScript_TimeRace timeTrialScript = MapScene.Child ("ActionScript_TimeRace", prefabs).AddComponent<ActionScript_TimeRace> ();
 		timeTrialScript.RewardTimes = new[] { 24f, 16f, 10f, 0f };
 		timeTrialScript.Rewards = new[] { 100, 300, 600, 1000 };
 		TimeTrial = PathMission ("Time Trial", "One lap, as fast as you can.", timeTrialScript);
@@ -53,8 +52,8 @@ public static class RaceScene
 		TimeTrial.FailCoinReward = 50;
 		TimeTrial.UIFinishPanel = MapScene.CheckpointMission.UIFinishPanel;
 		TimeTrial.UIFailPanel = MapScene.CheckpointMission.UIFailPanel;
-		TimeTrial.UIsMission = Panel ("TimeTrialUI", "Time");
-		GameObject cone = Child ("Cone", prefabs, new Vector3 (100, 0.5f, 30));
+		TimeTrial.UIsMission = MapScene.Panel ("TimeTrialUI", "Time");
+		GameObject cone = MapScene.Child ("Cone", prefabs, new Vector3 (100, 0.5f, 30));
 		cone.AddComponent<Collider> ();
 		TimeTrial.Props = new[] { cone };
 
@@ -112,29 +111,11 @@ public static class RaceScene
 
 	static StartMission Zone (int missionIndex, Vector3 position)
 	{
-		GameObject zone = Child ("StartMission", MapScene.StartZones.transform, position);
+		GameObject zone = MapScene.Child ("StartMission", MapScene.StartZones.transform, position);
 		zone.AddComponent<Collider> ();
 		StartMission start = zone.AddComponent<StartMission> ();
 		start.missionManager = MapScene.MissionManager;
 		start.MissionIndex = missionIndex;
 		return start;
-	}
-
-	static GameObject Child (string name, Transform parent, Vector3 position = default (Vector3))
-	{
-		GameObject child = new GameObject (name);
-		child.transform.SetParent (parent);
-		child.transform.localPosition = position;
-		return child;
-	}
-
-	// A prefab UI root with one child per name: a Button where the name ends in Button, else a Text.
-	static GameObject Panel (string name, params string[] children)
-	{
-		GameObject panel = new GameObject (name, typeof (RectTransform));
-		panel.transform.SetParent (MapScene.Prefabs.transform);
-		foreach (string child in children)
-			new GameObject (child, typeof (RectTransform), child.EndsWith ("Button") ? typeof (Button) : typeof (Text)).transform.SetParent (panel.transform);
-		return panel;
 	}
 }
