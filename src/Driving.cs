@@ -293,6 +293,7 @@ public class Driving : MonoBehaviour
                     NitroParticles[i].SetActive(false);
                 }
                 NitroSoundSource.Stop();
+                GlobalVariables.SetNitroTank();
                 NitroStateLast = false;
             }
 
@@ -414,7 +415,7 @@ public class Driving : MonoBehaviour
                     }
                 }
                 // Nitro drains one unit per second of use. The tank is saved only once nitro
-                // stops, through SetNitroTank in the else branch.
+                // stops, through SetNitroTank in the else branch or when the car is held.
                 GlobalVariables.NitroTank[GlobalVariables.CurrentCar] -= Time.deltaTime;
                 if (isGrounded)
                 {

@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Colour picker: a hue slider (MovePointer) and a saturation/value box (MoveCursor), each 0..1.
+/// Colour picker: a hue slider it follows each frame (MovePointer) and a saturation/value box
+/// (MoveCursor), each 0..1.
 /// </summary>
 public class HSVPicker : MonoBehaviour
 {
@@ -11,9 +12,18 @@ public class HSVPicker : MonoBehaviour
 	/// Its first child holds the hue Slider.
 	/// </summary>
 	public GameObject hsvSlider;
+	/// <summary>
+	/// The cursor inside the saturation/value box.
+	/// </summary>
+	public HSVDragger dragger;
 	public Color currentColor = Color.white;
 
 	float hue, saturation, value = 1;
+
+	void Update ()
+	{
+		MovePointer (hsvSlider.transform.GetChild (0).GetComponent<Slider> ().value, false);
+	}
 
 	public void MovePointer (float newPos, bool updateInputs)
 	{
@@ -27,6 +37,10 @@ public class HSVPicker : MonoBehaviour
 	{
 		saturation = posX;
 		value = posY;
+		if (updateInputs) {
+			Rect box = ((RectTransform)dragger.transform.parent).rect;
+			dragger.transform.localPosition = new Vector3 (box.x + posX * box.width, box.y + posY * box.height, 0);
+		}
 		UpdateColor ();
 	}
 

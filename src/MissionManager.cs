@@ -369,6 +369,7 @@ public class MissionManager : MonoBehaviour {
 
         missionActive = false;
         CancelInvoke("Countdown");
+        countdownText.gameObject.SetActive(false);
         VehicleManager.driving.active = true;
 
         CleanUp();

@@ -29,8 +29,15 @@ public class Tuning : MonoBehaviour
     public Text[] TuningPricesText = new Text[7];
     private int[] tuningStats = new int[7];
 
-    private void Start()
+    /// <summary>
+    /// Stats and the current car's step texts are reloaded each time the screen opens, so changes
+    /// made elsewhere show up.
+    /// </summary>
+    private void OnEnable()
     {
+        LoadTuningStats();
+        GlobalVariables.GetCoins();
+        tuningStats = IntArrayFromTuningStats(GlobalVariables.CurrentCar);
         AddValueText[0].text = "+" + garage.RealVehicles[GlobalVariables.CurrentCar].TopSpeedTuning;
         AddValueText[1].text = "+" + garage.RealVehicles[GlobalVariables.CurrentCar].AccelerationTuning;
         AddValueText[2].text = "+" + garage.RealVehicles[GlobalVariables.CurrentCar].MassTuning;
@@ -39,17 +46,6 @@ public class Tuning : MonoBehaviour
         AddValueText[4].text = "+" + garage.RealVehicles[GlobalVariables.CurrentCar].BrakesTuning;
         AddValueText[5].text = "+" + garage.RealVehicles[GlobalVariables.CurrentCar].AirControlTuning;
         AddValueText[6].text = "+" + garage.RealVehicles[GlobalVariables.CurrentCar].NitroTankTuning;
-    }
-
-    /// <summary>
-    /// Stats are reloaded from storage each time the screen opens, so changes made elsewhere show
-    /// up.
-    /// </summary>
-    private void OnEnable()
-    {
-        LoadTuningStats();
-        GlobalVariables.GetCoins();
-        tuningStats = IntArrayFromTuningStats(GlobalVariables.CurrentCar);
     }
 
     private void Update()

@@ -160,6 +160,15 @@ public class DrivingTests : TestScene, IDisposable
 		Assert.False (car.NitroParticles[1].activeSelf);
 		Assert.False (nitroSound.isPlaying);
 
+		// Held (as by a countdown) while it burns, the tank is saved too.
+		Driving.Nitro = true;
+		Engine.Frames (5);
+		car.active = false;
+		Engine.Frame ();
+		Assert.Equal (0.7f, PlayerPrefs.GetFloat ("NitroTank0", 0), 4);
+		Assert.False (car.NitroParticles[1].activeSelf);
+		car.active = true;
+
 		// An empty tank drives as without nitro.
 		GlobalVariables.NitroTank[0] = 0;
 		Driving.Nitro = true;

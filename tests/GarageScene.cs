@@ -76,6 +76,12 @@ public class GarageScene
 		Paint.hsvPicker = UI ("Picker", Paint.PaintUIPanel.transform, typeof (HSVPicker)).GetComponent<HSVPicker> ();
 		Paint.hsvPicker.hsvSlider = UI ("HueSlider", Paint.hsvPicker.transform);
 		UI ("Slider", Paint.hsvPicker.hsvSlider.transform, typeof (Slider));
+		// The saturation/value box, 200 x 100 around (300, 400) on the screen, and its cursor.
+		GameObject box = UI ("SVBox", Paint.hsvPicker.transform);
+		((RectTransform)box.transform).sizeDelta = new Vector2 (200, 100);
+		box.transform.position = new Vector3 (300, 400, 0);
+		Paint.hsvPicker.dragger = UI ("Cursor", box.transform, typeof (HSVDragger)).GetComponent<HSVDragger> ();
+		Paint.hsvPicker.dragger.picker = Paint.hsvPicker;
 		Paint.Warning = UI ("Warning", Paint.PaintUIPanel.transform);
 		Paint.Warning.SetActive (false);
 		Fill (Paint, Paint.PaintUIPanel.transform);

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using ChartboostSDK;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -212,7 +213,8 @@ public class GarageTests : TestScene
 	public void TuningShowsLevelsAndPricesAndUpgrades ()
 	{
 		PlayerPrefsX.SetIntArray ("Tuning0", new[] { 2, 1, 0, 0, 0, 5, 0 });
-		Tuning tuning = WithTuningPanel (700).Tuning;
+		GarageScene scene = WithTuningPanel (700);
+		Tuning tuning = scene.Tuning;
 		Assert.Equal ("+10", tuning.AddValueText[0].text);
 		Assert.Equal ("Level 2 / Level 5", tuning.TopSpeedLvlText.text);
 		Assert.Equal (0.4f, tuning.TopSpeedLvlBar.Value, 5);
@@ -230,6 +232,16 @@ public class GarageTests : TestScene
 		Assert.Equal (2 + 1 * 1f, PlayerPrefs.GetFloat ("NitroTank0", 0));
 		Engine.Frame ();
 		Assert.Equal ("Level 1 / Level 5", tuning.NitroLvlText.text);
+
+		// Opened again for the next owned car, it shows that car's steps.
+		GlobalVariables.BoughtCars[1] = 1;
+		scene.Garage.RealVehicles[1].TopSpeedTuning = 9;
+		scene.Garage.RealVehicles[1].NitroTankTuning = 0.75f;
+		scene.Garage.CloseTuningPanel ();
+		scene.Garage.VehicleAdd ();
+		Engine.Frame ();
+		scene.Garage.OpenTuningPanel ();
+		Assert.Equal (new[] { "+9", "+" + 0.75f }, new[] { tuning.AddValueText[0].text, tuning.AddValueText[6].text });
 	}
 
 	[Fact]
@@ -243,8 +255,14 @@ public class GarageTests : TestScene
 		GameObject tuningList = paint.transform.GetChild (0).gameObject;
 		Assert.False (paint.GetComponent<Image> ().enabled || tuningList.activeSelf);
 		Assert.True (paint.PaintUIPanel.activeSelf);
-		paint.hsvPicker.MovePointer (1 / 3f, true);
-		paint.hsvPicker.MoveCursor (1, 0.5f, true);
+		// Opening puts the cursor at the box's top right; the hue slider and a drag past the box's
+		// right edge pick saturation 1 and value 0.5.
+		HSVDragger cursor = paint.hsvPicker.dragger;
+		Assert.Equal (new Vector3 (100, 50, 0), cursor.transform.localPosition);
+		paint.hsvPicker.hsvSlider.transform.GetChild (0).GetComponent<Slider> ().value = 1 / 3f;
+		cursor.OnDrag (new PointerEventData { position = new Vector2 (450, 400) });
+		Assert.Equal (new Vector3 (100, 0, 0), cursor.transform.localPosition);
+		Engine.Frame ();
 		Assert.True (picked == new Color (0, 0.5f, 0));
 		paint.MetallicSlider.value = 0.9f;
 		Engine.Frame ();

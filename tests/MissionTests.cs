@@ -164,7 +164,7 @@ public class MissionTests : TestScene
 
 		manager.CancelMission ();
 		Engine.Frame ();
-		Assert.False (manager.missionActive);
+		Assert.False (manager.missionActive || manager.countdownText.gameObject.activeSelf);
 		Assert.True (VehicleManager.driving.active);
 		Assert.Equal (0, manager.transform.childCount);
 		Assert.True (RaceScene.TimeTrialZone.gameObject.activeInHierarchy);

@@ -371,6 +371,7 @@ public class WorldTests : TestScene
 		ColorPickerTester tester = Add<ColorPickerTester> ("Tester");
 		tester.renderer = car;
 		tester.picker = Add<HSVPicker> ("Picker");
+		tester.picker.hsvSlider = Add<Slider> ("Hue", Add<Transform> ("HueSlider").transform).transform.parent.gameObject;
 		Options.Language = 1;
 		Engine.Frame ();
 		Assert.Equal (new[] { false, true, false }, Array.ConvertAll (pages, p => p.activeSelf));
