@@ -371,7 +371,8 @@ public class WorldTests : TestScene
 		ColorPickerTester tester = Add<ColorPickerTester> ("Tester");
 		tester.renderer = car;
 		tester.picker = Add<HSVPicker> ("Picker");
-		tester.picker.hsvSlider = Add<Slider> ("Hue", Add<Transform> ("HueSlider").transform).transform.parent.gameObject;
+		tester.picker.hsvSlider = Add<Transform> ("HueSlider").gameObject;
+		Add<Slider> ("Slider", tester.picker.hsvSlider.transform);
 		Options.Language = 1;
 		Engine.Frame ();
 		Assert.Equal (new[] { false, true, false }, Array.ConvertAll (pages, p => p.activeSelf));
