@@ -30,7 +30,7 @@ public class ActionScript_Race : MonoBehaviour {
 		{
 			// AI cars are chosen near the player's car index, clamped to the vehicle list. For car
 			// 3 of 10 the range is 2..5, with an exclusive upper bound.
-			GameObject aiVehicle = Instantiate (manager.AIVehicles[Random.Range(GlobalVariables.CurrentCar == 0 ? 0 : GlobalVariables.CurrentCar - 1, GlobalVariables.CurrentCar > VehicleManager.VehiclesLength - 2 ? VehicleManager.VehiclesLength - 1 : GlobalVariables.CurrentCar + 2)], AISpawns.transform.GetChild(i).position, AISpawns.transform.GetChild(i).rotation) as GameObject;
+			GameObject aiVehicle = Instantiate (manager.AIVehicles[Random.Range(GlobalVariables.CurrentCar == 0 ? 0 : GlobalVariables.CurrentCar - 1, GlobalVariables.CurrentCar > VehicleManager.VehiclesLength - 2 ? VehicleManager.VehiclesLength : GlobalVariables.CurrentCar + 2)], AISpawns.transform.GetChild(i).position, AISpawns.transform.GetChild(i).rotation) as GameObject;
 			aiVehicle.GetComponent<DrivingAI> ().SetAIPath (mission.AIPath);
 			AIVehicles.Add (aiVehicle.GetComponent<DrivingAI> ());
 

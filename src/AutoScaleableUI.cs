@@ -36,8 +36,8 @@ public class AutoScaleableUI : MonoBehaviour {
 			NewWH.y = Screen.width / 100 * SizeMultiplier.y;
 		}
 
-		// A z scale of 0 flattens the element; the UI is flat, so nothing is lost.
-		gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (NewWH.x, NewWH.y, 0);
+		// A z scale of 1 keeps the transform invertible, so UI raycasts still reach the element.
+		gameObject.GetComponent<RectTransform> ().localScale = new Vector3 (NewWH.x, NewWH.y, 1);
 
 		if(anchoredPosition)
 		{

@@ -420,9 +420,9 @@ public class Driving : MonoBehaviour
                 if (isGrounded)
                 {
                     leftWheel.motorTorque = maxTorque + NitroTorque + tuningStats.NitroLevel * NitroAccelerationTuning;
-                    rightWheel.motorTorque = maxTorque + NitroTorque;
-                    BleftWheel.motorTorque = maxTorque + NitroTorque;
-                    BrightWheel.motorTorque = maxTorque + NitroTorque;
+                    rightWheel.motorTorque = maxTorque + NitroTorque + tuningStats.NitroLevel * NitroAccelerationTuning;
+                    BleftWheel.motorTorque = maxTorque + NitroTorque + tuningStats.NitroLevel * NitroAccelerationTuning;
+                    BrightWheel.motorTorque = maxTorque + NitroTorque + tuningStats.NitroLevel * NitroAccelerationTuning;
                 }
                 mainCam.GetComponent<SmoothCarFollow>().LookBackwards = false;
             }
@@ -718,8 +718,9 @@ public class Driving : MonoBehaviour
         BrightWheel.GetGroundHit(out hit4);
     }
     /// <summary>
-    /// Handbrake drift ends automatically after 0.8 s of nearly straight steering, when the brake
-    /// is pressed, or when both rear wheels leave the ground.
+    /// Handbrake drift ends automatically after 0.8 s of nearly straight steering, or 0.15 s of it
+    /// once neither front wheel slips sideways, when the brake is pressed, or when both rear wheels
+    /// leave the ground.
     /// </summary>
     void CheckcanStillDrift()
     {
@@ -746,7 +747,7 @@ public class Driving : MonoBehaviour
         {
             Handbrake = false;
         }
-        if (hit1.sidewaysSlip > -0.35f || hit2.sidewaysSlip > -0.35f || hit1.sidewaysSlip < 0.35f || hit2.sidewaysSlip < 0.35f)
+        if (hit1.sidewaysSlip > -0.35f && hit2.sidewaysSlip > -0.35f && hit1.sidewaysSlip < 0.35f && hit2.sidewaysSlip < 0.35f)
         {
             DriftTimer2 += Time.deltaTime;
         }

@@ -110,7 +110,7 @@ public class DrivingAI : MonoBehaviour {
 		BleftWheelMDMeshRenderer = BleftWheelMD.GetComponent<MeshRenderer>();
 
 		MatChassi = new Material(ChassiMeshRenderer.sharedMaterial);
-		MatChassi.color = new Color(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f));
+		MatChassi.color = new Color(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f));
 		MatTires = leftWheelMDMeshRenderer.sharedMaterial;
 
 		MatInvisibleChassi = ChassiMeshRenderer.material;
@@ -305,6 +305,8 @@ public class DrivingAI : MonoBehaviour {
 					Restart();
 					ResetTimer = 0;
 				}
+			}else{
+				ResetTimer = 0;
 			}
 		}
 	}

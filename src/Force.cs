@@ -19,9 +19,10 @@ public class Force : MonoBehaviour {
 				if(RampageObject) VehicleManager.driving.Rampage();
 				
 				if(KeepVehicleVelocity) {
-					// The hit collider's parent must carry the vehicle Rigidbody.
+					// The hit collider's parent must carry the vehicle Rigidbody. The prop stood still, so
+					// the relative velocity is the vehicle's own, reversed.
 					if(coll.collider.gameObject.CompareTag("VehicleCollider")) {
-						coll.collider.transform.parent.GetComponent<Rigidbody>().velocity = coll.impactForceSum;
+						coll.collider.transform.parent.GetComponent<Rigidbody>().velocity = -coll.relativeVelocity;
 					}
 				}
 			}

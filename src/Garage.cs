@@ -60,7 +60,7 @@ public class Garage : MonoBehaviour {
 		transform.Rotate(Vector3.back * touchDeltaPosition.x * Time.deltaTime * TurnSpeed);
 
 		if(inGarage) {
-			if(CarPrices[Vehicle] >= GlobalVariables.Coins || Vehicle >= 3) {
+			if(CarPrices[Vehicle] > GlobalVariables.Coins || Vehicle >= 3) {
 				BuyButton.interactable = false;
 			}else{
 				BuyButton.interactable = true;

@@ -40,6 +40,8 @@ public class GarageObject : MonoBehaviour {
       VehicleManager.Vehicle.transform.rotation = CarSpawn.rotation;
       GlobalVariables.EnteredGarage = false;
 	  }
+	  if(VehicleManager.Vehicle == null)
+	    return;
 
 	  float VehicleDistance = Vector3.Distance(transform.position, VehicleManager.Vehicle.transform.position);
 
@@ -52,6 +54,8 @@ public class GarageObject : MonoBehaviour {
 	  {
 	    GarageDoorAnim.Stop();
       GarageDoorAnim.Play("GarageDoorClosed");
+      OpenedGarage = false;
+      GarageDoorCloseTimer = 0;
 	  }
 	  if(OpenedGarage)
 	  {

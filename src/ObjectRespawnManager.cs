@@ -11,9 +11,9 @@ public class ObjectRespawnManager : MonoBehaviour {
 		if (activeChilds < this.transform.childCount - 2) {
 			GameObject respawnObject;
 			do {
-				// Random.Range with int bounds excludes the max, so the last child is never
+				// Random.Range with int bounds excludes the max, so childCount lets every child be
 				// picked.
-				respawnObject = this.transform.GetChild (Random.Range (0, this.transform.childCount - 1)).gameObject;
+				respawnObject = this.transform.GetChild (Random.Range (0, this.transform.childCount)).gameObject;
 			} while (respawnObject.GetInstanceID () == ID || respawnObject.activeInHierarchy);
 			respawnObject.SetActive (true);
 		}

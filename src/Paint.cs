@@ -72,12 +72,13 @@ public class Paint : MonoBehaviour
 		Warning.SetActive (false);
 		SetTuningUIActive (true);
 		PaintUIPanel.SetActive (false);
-		// Restores the saved colour on the clone if the preview was not bought; the metallic
-		// preview is left on the material.
+		// Restores the saved colour and metallic on the clone if the preview was not bought.
 		if (CurrentVehicleMaterial.color != GlobalVariables.vehicleData[GlobalVariables.CurrentCar].Paint || GlobalVariables.vehicleData[GlobalVariables.CurrentCar].Metallic != MetallicSlider.value)
 		{
 			// The chassis is looked up under the clone's last child, as in GetMaterials.
 			garage.VehicleClone.transform.GetChild (garage.VehicleClone.transform.childCount - 1).FindChild ("Chassis").GetComponent<MeshRenderer>().material.color = GlobalVariables.vehicleData[GlobalVariables.CurrentCar].Paint;
+			CurrentVehicleMaterial.SetFloat ("_Metallic", GlobalVariables.vehicleData[GlobalVariables.CurrentCar].Metallic);
+			CurrentVehicleMaterial.SetFloat ("_Glossiness", GlossinessFromMetallic (GlobalVariables.vehicleData[GlobalVariables.CurrentCar].Metallic));
 		}
 		active = false;
 		hsvPicker.hsvSlider.transform.GetChild (0).GetComponent<Slider>().value = 0f;

@@ -31,11 +31,13 @@ public class Reset : MonoBehaviour
                 // Velocity is zeroed before teleporting so the body does not keep moving from its
                 // old motion.
                 gameObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
+                gameObject.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
                 transform.position = Position;
                 transform.rotation = Rotation;
                 break;
             case ObjectTypes.ForcedRigidbody:
                 gameObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
+                gameObject.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
                 // Left kinematic after reset; something else must turn physics back on.
                 gameObject.GetComponent<Rigidbody>().isKinematic = true;
                 transform.position = Position;

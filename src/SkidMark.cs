@@ -142,6 +142,8 @@ public class SkidMark : MonoBehaviour
         uv[2] = new Vector2(0, Vector3.Distance(vertices[1], vertices[2]) / 1);
         uv[3] = new Vector2(1, Vector3.Distance(vertices[0], vertices[3]) / 1);
         msh.uv = uv;
+        // The mark's previous mesh is freed, so reusing pooled marks doesn't pile up meshes.
+        Destroy(filter.sharedMesh);
         filter.mesh = msh;
         mark.GetComponent<MeshRenderer>().material = skidMaterial;
         // This hands the mark back to the pool after five seconds, so the 1100 marks cover about

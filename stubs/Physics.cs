@@ -118,6 +118,7 @@ namespace UnityEngine
 		}
 
 		public Collider collider { get; }
+		// The velocity of the body that gets the message less that of the other body.
 		public Vector3 relativeVelocity { get; }
 		public Vector3 impactForceSum { get; }
 		// As in Unity: the transform of the Rigidbody the collider belongs to (on it or a parent),

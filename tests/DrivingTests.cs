@@ -144,13 +144,15 @@ public class DrivingTests : TestScene, IDisposable
 	public void NitroDrainsAddsTorqueAndSavesTheTank ()
 	{
 		GlobalVariables.NitroTank[0] = 1;
+		PlayerPrefsX.SetIntArray ("Tuning0", new[] { 0, 0, 0, 0, 0, 0, 1 });
 		Play ();
 		StepPhysics ();
 		AudioSource nitroSound = car.GetComponents<AudioSource> ()[1];
 		Driving.Gas = Driving.Nitro = true;
 		Engine.Frames (10);
 		Assert.Equal (0.8f, GlobalVariables.NitroTank[0], 4);
-		Assert.Equal (31500f, PhysicsStep.Motor[3]);
+		// 1500 + 30000 nitro + 1 x 1250 nitro level on every wheel.
+		Assert.Equal (new[] { 32750f, 32750f, 32750f, 32750f }, PhysicsStep.Motor);
 		Assert.True (car.NitroParticles[1].activeSelf);
 		Assert.True (nitroSound.isPlaying);
 
@@ -222,6 +224,15 @@ public class DrivingTests : TestScene, IDisposable
 		Engine.Frames (2);
 		Assert.False (Driving.WheelLostGrip);
 		Assert.Equal (50, GlobalVariables.Coins);
+
+		// Straight on, the handbrake holds while a front wheel slips and ends 0.15 s after.
+		car.leftWheel.sidewaysSlip = 0.5f;
+		Driving.Handbrake = true;
+		Engine.Frames (20);
+		Assert.True (Driving.Handbrake);
+		car.leftWheel.sidewaysSlip = 0;
+		Engine.Frames (9);
+		Assert.False (Driving.Handbrake);
 	}
 
 	[Fact]
@@ -471,5 +482,11 @@ public class DrivingTests : TestScene, IDisposable
 		Assert.True (pool.GetChild (8).gameObject.activeSelf);
 		Engine.Frame ();
 		Assert.False (pool.GetChild (8).gameObject.activeSelf);
+
+		// A reused mark frees its old mesh.
+		Mesh old = pool.GetChild (0).GetComponent<MeshFilter> ().mesh;
+		Driving.Handbrake = true;
+		Engine.Frame ();
+		Assert.True (old == null);
 	}
 }

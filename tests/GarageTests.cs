@@ -143,6 +143,16 @@ public class GarageTests : TestScene
 			Engine.Frames (10);
 			Assert.Equal ("GarageDoorClose", door.lastPlayed);
 		}
+		// A mission closes the open door; it opens again when the mission ends near it.
+		MissionManager missions = GameObject.FindGameObjectWithTag ("MissionManager").GetComponent<MissionManager> ();
+		car.position = new Vector3 (0, 0, 20);
+		Engine.Frame ();
+		missions.missionActive = true;
+		Engine.Frame ();
+		Assert.Equal ("GarageDoorClosed", door.lastPlayed);
+		missions.missionActive = false;
+		Engine.Frame ();
+		Assert.Equal ("GarageDoorOpen", door.lastPlayed);
 
 		car.position = Vector3.zero;
 		VehicleManager.driving.kmh = 30;

@@ -332,8 +332,15 @@ public class MissionTests : TestScene
 	[Fact]
 	public void StillAICarResetsToThePreviousPointGhostedUntilNoVehicleIsNear ()
 	{
-		DrivingAI ai = RaceFromGo ()[0];
+		DrivingAI[] ais = RaceFromGo ();
+		DrivingAI ai = ais[0];
 		VehicleManager.Vehicle.transform.position = new Vector3 (160, 0.5f, 3);
+		// Moving in between clears the still time.
+		Engine.Frames (30);
+		foreach (DrivingAI car in ais) car.GetComponent<Rigidbody> ().velocity = new Vector3 (0, 0, 5);
+		Engine.Frame ();
+		foreach (DrivingAI car in ais) car.GetComponent<Rigidbody> ().velocity = Vector3.zero;
+		ai.transform.position = new Vector3 (94, 0.5f, 0);
 		Engine.Frames (49);
 		Assert.True (ai.transform.position == new Vector3 (94, 0.5f, 0));
 		Engine.Frames (2);

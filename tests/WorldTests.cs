@@ -105,9 +105,15 @@ public class WorldTests : TestScene
 		car.tag = "Vehicle";
 		coins[0].SendMessage ("OnTriggerEnter", Thing ("Rock", Vector3.zero).GetComponent<Collider> ());
 		Assert.True (coins[0].gameObject.activeSelf);
-		coins[0].SendMessage ("OnTriggerEnter", car.GetComponent<Collider> ());
-		// The only hidden coin the manager may pick (never the last) comes back.
-		Assert.Equal (new[] { false, true, true, true, false }, Shown (coins));
+		// Coin 1 or the last coin comes back, never the collected one; in time the last one does.
+		for (int tries = 0; !coins[4].gameObject.activeSelf && tries < 30; tries++) {
+			coins[1].gameObject.SetActive (false);
+			coins[0].gameObject.SetActive (true);
+			coins[0].SendMessage ("OnTriggerEnter", car.GetComponent<Collider> ());
+			Assert.False (coins[0].gameObject.activeSelf);
+			Assert.NotEqual (coins[1].gameObject.activeSelf, coins[4].gameObject.activeSelf);
+		}
+		Assert.True (coins[4].gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -164,7 +170,8 @@ public class WorldTests : TestScene
 		// 500 plus 50 per coin multiplier level, saved and shown at once.
 		Assert.Equal (550, PlayerPrefs.GetInt ("Coins", 0));
 		Assert.Equal ("Rampage: + 550", MapScene.IngameUI.OneTimeStuntText.text);
-		Near (new Vector3 (0, 0, 15), CarBody.velocity);
+		// The car keeps the speed it hit with.
+		Near (new Vector3 (0, 0, 31), CarBody.velocity);
 		Hit (wall, Bumper, 40);
 		Assert.Equal (550, GlobalVariables.Coins);
 	}
@@ -338,7 +345,7 @@ public class WorldTests : TestScene
 		Engine.Frame ();
 		Assert.Equal (1280 / 30, label.fontSize);
 		Assert.True (new Vector2 (250, 120) == panel.sizeDelta);
-		Near (new Vector3 (0.12f, 1, 0), icon.transform.localScale);
+		Near (new Vector3 (0.12f, 1, 1), icon.transform.localScale);
 		Near (new Vector3 (-150 - 200, -10, 20), progress.Bar.localPosition);
 
 		// Below their maxima the sizes follow the width.
@@ -346,7 +353,7 @@ public class WorldTests : TestScene
 		Engine.Frame ();
 		Assert.Equal (20, label.fontSize);
 		Assert.True (new Vector2 (150, 65) == panel.sizeDelta);
-		Near (new Vector3 (0.06f, 0.6f, 0), icon.transform.localScale);
+		Near (new Vector3 (0.06f, 0.6f, 1), icon.transform.localScale);
 	}
 
 	[Fact]
