@@ -20,7 +20,7 @@ public class AIPath : MonoBehaviour {
 		for(int i = 0; i < transform.childCount; i++)
 		{
 			transform.GetChild (i).name = "(" + i + ")";
-			PathObjects [i] = transform.GetChild (i) as Transform;
+			PathObjects [i] = transform.GetChild (i);
 			PathObjects [i].GetComponent<AIPathObject> ().Index = i;
 		}
 	}

@@ -17,7 +17,7 @@ public class ColorPickerTester : MonoBehaviour
             renderer.material.color = color;
         });
         // Applies the starting color.
-        renderer.material.color = (Color)picker.currentColor;
+        renderer.material.color = picker.currentColor;
     }
 
     // Update is called once per frame

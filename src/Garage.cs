@@ -131,13 +131,13 @@ public class Garage : MonoBehaviour {
 
 		VehicleStatsBars[0].Value = (RealVehicles[Vehicle].MaxSpeed+RealVehicles[Vehicle].TopSpeedTuning*tuningStats[0])/StatsMax[0];
 		VehicleStatsBars[1].Value = (RealVehicles[Vehicle].maxTorque+RealVehicles[Vehicle].AccelerationTuning*tuningStats[1]+RealVehicles[Vehicle].MassTuning*tuningStats[2])/StatsMax[1];
-		VehicleStatsBars[2].Value = ((float)tuningStats[3])/(float)StatsMax[2];
+		VehicleStatsBars[2].Value = (float)tuningStats[3]/StatsMax[2];
 		VehicleStatsBars[3].Value = (RealVehicles[Vehicle].maxBrakeTorque+RealVehicles[Vehicle].BrakesTuning*tuningStats[4])/StatsMax[3];
 		VehicleStatsBars[4].Value = (RealVehicles[Vehicle].AirControl+RealVehicles[Vehicle].AirControlTuning*tuningStats[5])/StatsMax[4];
 
 		VehicleStatsValues[0].text = (RealVehicles[Vehicle].MaxSpeed+RealVehicles[Vehicle].TopSpeedTuning*tuningStats[0]).ToString("n0");
 		VehicleStatsValues[1].text = (RealVehicles[Vehicle].maxTorque+RealVehicles[Vehicle].AccelerationTuning*tuningStats[1]+RealVehicles[Vehicle].MassTuning*tuningStats[2]).ToString("n0");
-		VehicleStatsValues[2].text = ((float)tuningStats[3]).ToString("n0");
+		VehicleStatsValues[2].text = tuningStats[3].ToString("n0");
 		VehicleStatsValues[3].text = (RealVehicles[Vehicle].maxBrakeTorque+RealVehicles[Vehicle].BrakesTuning*tuningStats[4]).ToString("n0");
 		VehicleStatsValues[4].text = (RealVehicles[Vehicle].AirControl+RealVehicles[Vehicle].AirControlTuning*tuningStats[5]).ToString("n0");
 	}

@@ -63,8 +63,6 @@ public class MiniMap : MonoBehaviour {
 
         if (Input.touchCount == 1) {
 
-            PointerEventData pointerEventData = (PointerEventData)data;
-
             // Pan uses the raw touch delta, not the event data, scaled by orthographic size per
             // screen width so the map follows the finger at any zoom; x and z are negated to drag
             // the map, not the camera.

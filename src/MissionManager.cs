@@ -282,7 +282,7 @@ public class MissionManager : MonoBehaviour {
                 FinishPanel.transform.GetChild(currentMission.UIFinishCoinRewardIndex).GetComponent<Text>().text = "+" + CoinReward.ToString("n0") + " Coins";
             }
             if (currentMission.UIFinishOkButtonIndex > -1) {
-                FinishPanel.transform.GetChild(currentMission.UIFinishOkButtonIndex).GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(() => CloseFinishFailPanel()));
+                FinishPanel.transform.GetChild(currentMission.UIFinishOkButtonIndex).GetComponent<Button>().onClick.AddListener(CloseFinishFailPanel);
             }
             #endregion
 
@@ -328,14 +328,14 @@ public class MissionManager : MonoBehaviour {
                 FailPanel.transform.GetChild(currentMission.UIFailCoinRewardIndex).GetComponent<Text>().text = "+" + CoinReward.ToString("n0") + " Coins";
             }
             if (currentMission.UIFailOkButtonIndex > -1) {
-                FailPanel.transform.GetChild(currentMission.UIFailOkButtonIndex).GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(() => CloseFinishFailPanel()));
+                FailPanel.transform.GetChild(currentMission.UIFailOkButtonIndex).GetComponent<Button>().onClick.AddListener(CloseFinishFailPanel);
             }
             if (currentMission.CanRestart) {
                 if (currentMission.UIFailRestartButtonIndex > -1) {
-                    FailPanel.transform.GetChild(currentMission.UIFailRestartButtonIndex).GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(() => {
+                    FailPanel.transform.GetChild(currentMission.UIFailRestartButtonIndex).GetComponent<Button>().onClick.AddListener(() => {
                         CloseFinishFailPanel();
                         RestartMission();
-                    }));
+                    });
                 }
             }
             else {

@@ -130,20 +130,20 @@ public class Paint : MonoBehaviour
 	
 	void SetTuningUIActive (bool Active)
 	{
-		this.transform.GetComponent<Image>().enabled = Active;
+		transform.GetComponent<Image>().enabled = Active;
 		// Points the scroll view back to the first child as content.
-		this.transform.GetComponent<ScrollRect>().content = this.transform.GetChild(0).GetComponent<RectTransform>();
-		this.transform.GetChild(0).gameObject.SetActive (Active);
+		transform.GetComponent<ScrollRect>().content = transform.GetChild(0).GetComponent<RectTransform>();
+		transform.GetChild(0).gameObject.SetActive (Active);
 		// Hides children 1 to count-2, leaving the last child as it is.
-		for (int i = 1; i < this.transform.childCount - 1; i++)
+		for (int i = 1; i < transform.childCount - 1; i++)
 		{
-			this.transform.GetChild (i).gameObject.SetActive (false);
+			transform.GetChild (i).gameObject.SetActive (false);
 		}
 		// Toggles all siblings after index 0 of the parent, not this object itself unless it is
 		// among them.
-		for (int j = 0; j < this.transform.parent.childCount - 1; j++)
+		for (int j = 0; j < transform.parent.childCount - 1; j++)
 		{
-			this.transform.parent.GetChild (j + 1).gameObject.SetActive (Active);
+			transform.parent.GetChild (j + 1).gameObject.SetActive (Active);
 		}
 	}
 }

@@ -81,8 +81,6 @@ public class SkidMark : MonoBehaviour
     public void SpawnSkidMark()
     {
         GetComponent<WheelCollider>().GetGroundHit(out hit);
-        mark = null;
-        filter = null;
         mark = GetPooledSkidMark();
         filter = mark.GetComponent<MeshFilter>();
         var msh = new Mesh();
