@@ -496,7 +496,7 @@ public class Driving : MonoBehaviour
         }
 
         Ray ray;
-        RaycastHit sub;
+        RaycastHit groundHit;
 
         bool[] wheelIsGrounded = new bool[4];
 
@@ -504,9 +504,9 @@ public class Driving : MonoBehaviour
 		Debug.DrawRay(ray.origin, ray.direction, Color.cyan);
 		// Ray length is suspension travel plus wheel radius plus a 0.1 margin. A hit places the
 		// wheel model on the surface, and a miss leaves it at the collider position.
-		if (Physics.Raycast(ray, out sub, leftWheel.suspensionDistance + leftWheel.radius + 0.1f))
+		if (Physics.Raycast(ray, out groundHit, leftWheel.suspensionDistance + leftWheel.radius + 0.1f))
 		{
-			leftWheelMD.position = new Vector3(leftWheel.transform.position.x, sub.point.y + leftWheel.radius, leftWheel.transform.position.z);
+			leftWheelMD.position = new Vector3(leftWheel.transform.position.x, groundHit.point.y + leftWheel.radius, leftWheel.transform.position.z);
             wheelIsGrounded[0] = true;
 		}
 		else
@@ -515,57 +515,57 @@ public class Driving : MonoBehaviour
 		}
         // A separate 5 unit ray restricted to layermask feeds the shared WheelRayhits slot. On a
         // miss the slot keeps its previous hit.
-        if (Physics.Raycast(ray, out sub, 5f, layermask))
+        if (Physics.Raycast(ray, out groundHit, 5f, layermask))
         {
-        	WheelRayhits[0] = sub;
+        	WheelRayhits[0] = groundHit;
         }
 
 		ray = new Ray(rightWheel.transform.position, -transform.up);
 		Debug.DrawRay(ray.origin, ray.direction, Color.cyan);
-		if (Physics.Raycast(ray, out sub, rightWheel.suspensionDistance + rightWheel.radius + 0.1f))
+		if (Physics.Raycast(ray, out groundHit, rightWheel.suspensionDistance + rightWheel.radius + 0.1f))
 		{
-			rightWheelMD.position = new Vector3(rightWheel.transform.position.x, sub.point.y + rightWheel.radius, rightWheel.transform.position.z);
+			rightWheelMD.position = new Vector3(rightWheel.transform.position.x, groundHit.point.y + rightWheel.radius, rightWheel.transform.position.z);
             wheelIsGrounded[1] = true;
 		}
 		else
 		{
 			rightWheelMD.position = rightWheel.transform.position;
 		}
-        if (Physics.Raycast(ray, out sub, 5f, layermask))
+        if (Physics.Raycast(ray, out groundHit, 5f, layermask))
         {
-        	WheelRayhits[1] = sub;
+        	WheelRayhits[1] = groundHit;
         }
 
 		ray = new Ray(BleftWheel.transform.position, -transform.up);
 		Debug.DrawRay(ray.origin, ray.direction, Color.cyan);
-		if (Physics.Raycast(ray, out sub, BleftWheel.suspensionDistance + BleftWheel.radius + 0.1f))
+		if (Physics.Raycast(ray, out groundHit, BleftWheel.suspensionDistance + BleftWheel.radius + 0.1f))
 		{
-			BleftWheelMD.position = new Vector3(BleftWheel.transform.position.x, sub.point.y + BleftWheel.radius, BleftWheel.transform.position.z);
+			BleftWheelMD.position = new Vector3(BleftWheel.transform.position.x, groundHit.point.y + BleftWheel.radius, BleftWheel.transform.position.z);
             wheelIsGrounded[2] = true;
 		}
 		else
 		{
 			BleftWheelMD.position = BleftWheel.transform.position;
 		}
-        if (Physics.Raycast(ray, out sub, 5f, layermask))
+        if (Physics.Raycast(ray, out groundHit, 5f, layermask))
         {
-        	WheelRayhits[2] = sub;
+        	WheelRayhits[2] = groundHit;
         }
 
 		ray = new Ray(BrightWheel.transform.position, -transform.up);
 		Debug.DrawRay(ray.origin, ray.direction, Color.cyan);
-		if (Physics.Raycast(ray, out sub, BrightWheel.suspensionDistance + BrightWheel.radius + 0.1f))
+		if (Physics.Raycast(ray, out groundHit, BrightWheel.suspensionDistance + BrightWheel.radius + 0.1f))
 		{
-			BrightWheelMD.position = new Vector3(BrightWheel.transform.position.x, sub.point.y + BrightWheel.radius, BrightWheel.transform.position.z);
+			BrightWheelMD.position = new Vector3(BrightWheel.transform.position.x, groundHit.point.y + BrightWheel.radius, BrightWheel.transform.position.z);
             wheelIsGrounded[3] = true;
 		}
 		else
 		{
 			BrightWheelMD.position = BrightWheel.transform.position;
 		}
-        if (Physics.Raycast(ray, out sub, 5f, layermask))
+        if (Physics.Raycast(ray, out groundHit, 5f, layermask))
         {
-        	WheelRayhits[3] = sub;
+        	WheelRayhits[3] = groundHit;
         }
 
         // The car counts as grounded only when all four wheel rays hit. Three wheels down still

@@ -276,12 +276,12 @@ public class DrivingAI : MonoBehaviour {
 			BrightWheelMD.Rotate(BrightWheel.rpm/60*360*Time.deltaTime,0,0);
 			leftWheel.steerAngle = steerAngle * 35;
 			rightWheel.steerAngle = steerAngle * 35;
-			Vector3 temp = leftWheelMD.localEulerAngles;
-			Vector3 temp2 = rightWheelMD.localEulerAngles;
-			temp.y = leftWheel.steerAngle-leftWheelMD.localEulerAngles.z-180;
-			temp2.y = rightWheel.steerAngle-rightWheelMD.localEulerAngles.z-180;
-			leftWheelMD.localEulerAngles = temp;
-			rightWheelMD.localEulerAngles = temp2;
+			Vector3 steeringWheelRot = leftWheelMD.localEulerAngles;
+			Vector3 steeringWheelRot2 = rightWheelMD.localEulerAngles;
+			steeringWheelRot.y = leftWheel.steerAngle-leftWheelMD.localEulerAngles.z-180;
+			steeringWheelRot2.y = rightWheel.steerAngle-rightWheelMD.localEulerAngles.z-180;
+			leftWheelMD.localEulerAngles = steeringWheelRot;
+			rightWheelMD.localEulerAngles = steeringWheelRot2;
 
 			for(int i = 0; i < GearBox.Length; i++) {
 				if(GearBox[i] > currentSpeed) {
@@ -366,17 +366,17 @@ public class DrivingAI : MonoBehaviour {
 	
 	void CheckCollision() {
 		Collider[] collisions = Physics.OverlapSphere(transform.position, 5.5f);
-		int i = 0;
+		int hit = 0;
 		foreach(Collider coll in collisions) {
 			if(coll.tag == "VehicleCollider" && coll.transform != Cube2 && coll.transform != Cube22) {
-				i ++;
+				hit ++;
 				SetWheelColliderLayer(10);
 				coll.gameObject.layer = 10;
 				ToDefaultLayer.Add(coll.gameObject);
 			}
 		}
 		
-		if(i == 0) {
+		if(hit == 0) {
 			ToggleCollider(true);
 			SetWheelColliderLayer(0);
 			for(int j = 0; j < ToDefaultLayer.Count; j++) {

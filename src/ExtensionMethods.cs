@@ -3,12 +3,12 @@ using UnityEngine;
 public static class ExtensionMethods {
 
 	public static int GetActiveChilds(this Transform trans) {
-		int x = 0;
+		int count = 0;
 		for(int i = 0; i < trans.childCount; i++) {
 			// activeInHierarchy, so children under an inactive parent are not counted.
-			if(trans.GetChild(i).gameObject.activeInHierarchy) x += 1;
+			if(trans.GetChild(i).gameObject.activeInHierarchy) count += 1;
 		}
-		return x;
+		return count;
 	}
 
 	/// <summary>

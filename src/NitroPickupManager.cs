@@ -17,29 +17,28 @@ public class NitroPickupManager : MonoBehaviour {
 
     public void AttemtReSpawn(int ID) {
 
-        // This counts active children, not deactivated ones.
-        int DeactivatedObjects = 0;
+        int activeChilds = 0;
 
         for (int i = 0; i < transform.childCount; i++) {
 
             if (transform.GetChild(i).gameObject.activeInHierarchy) {
-                DeactivatedObjects++;
+                activeChilds++;
             }
 
         }
 
         // Only respawns when at least two children are inactive, so the loop below always has a
         // target other than the collected one; without this it could loop forever.
-        if (DeactivatedObjects < transform.childCount - 1) {
+        if (activeChilds < transform.childCount - 1) {
 
-            GameObject NitroPickup;
+            GameObject respawnObject;
 
             do {
-                NitroPickup = transform.GetChild(Random.Range(0, transform.childCount)).gameObject;
+                respawnObject = transform.GetChild(Random.Range(0, transform.childCount)).gameObject;
             }
-            while (NitroPickup.GetInstanceID() == ID || NitroPickup.activeInHierarchy);
+            while (respawnObject.GetInstanceID() == ID || respawnObject.activeInHierarchy);
 
-            NitroPickup.SetActive(true);
+            respawnObject.SetActive(true);
 
         }
 
