@@ -141,7 +141,7 @@ public class Driving : MonoBehaviour
 
         MatInvisibleTires = leftWheelMDMeshRenderer.material;
         MatInvisibleTires.shader = Shader.Find("Transparent/Diffuse");
-        MatInvisibleTires.color = new Color(1, 1, 1, 1);
+        MatInvisibleTires.color = Color.white;
 
         ChassiMeshRenderer.material = MatChassi;
 

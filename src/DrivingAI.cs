@@ -119,7 +119,7 @@ public class DrivingAI : MonoBehaviour {
 
 		MatInvisibleTires = leftWheelMDMeshRenderer.material;
 		MatInvisibleTires.shader = Shader.Find("Transparent/Diffuse");
-		MatInvisibleTires.color = new Color(1, 1, 1, 1);
+		MatInvisibleTires.color = Color.white;
 
 		ChassiMeshRenderer.material = MatChassi;
 		ChangeWheelMaterial(MatTires);

@@ -125,7 +125,7 @@ public class Garage : MonoBehaviour {
 		InstantiateCar(Vehicles[Vehicle]);
 		LockImage.GetComponent<Animation>().Stop();
 		LockImage.GetComponent<CanvasGroup>().alpha = 1;
-		LockImage.rectTransform.localScale = new Vector3(1, 1, 1);
+		LockImage.rectTransform.localScale = Vector3.one;
 		LockImage.transform.GetChild(0).GetComponent<Text>().text = CarPrices[Vehicle].ToString("n0");
 		SaveCurrentCar();
 

@@ -17,7 +17,7 @@ public class MiniMapIcon : MonoBehaviour {
         // Icons sit at a fixed height of 580 and face down so the map camera sees them.
         Icon.transform.position = new Vector3(transform.position.x, 580, transform.position.z);
         Icon.transform.rotation = Quaternion.Euler(90, 0, 0);
-        Icon.transform.localScale = new Vector3(1, 1, 1) * Size * 5;
+        Icon.transform.localScale = Vector3.one * Size * 5;
         Icon.layer = 12;
 
         spriteRenderer = Icon.AddComponent<SpriteRenderer>();
