@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1-8: the player's car and its camera on the map scene; between frames the host plays the
-/// physics engine (velocity, pose, wheel rpm and slip, collisions).
+/// The player's car and its camera on the map scene; between frames the host plays the physics
+/// engine (velocity, pose, wheel rpm and slip, collisions).
 /// </summary>
 public class DrivingTests : TestScene, IDisposable
 {

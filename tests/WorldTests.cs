@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 24-35: the world's objects (most on the map scene) and the HUD helpers.
+/// The world's objects (most on the map scene) and the HUD helpers.
 /// </summary>
 public class WorldTests : TestScene
 {
