@@ -17,15 +17,7 @@ public class NitroPickupManager : MonoBehaviour {
 
     public void AttemtReSpawn(int ID) {
 
-        int activeChilds = 0;
-
-        for (int i = 0; i < transform.childCount; i++) {
-
-            if (transform.GetChild(i).gameObject.activeInHierarchy) {
-                activeChilds++;
-            }
-
-        }
+        int activeChilds = transform.GetActiveChilds();
 
         // Only respawns when at least two children are inactive, so the loop below always has a
         // target other than the collected one; without this it could loop forever.
